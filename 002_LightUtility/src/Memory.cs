@@ -1,0 +1,80 @@
+using System.Collections.Generic;
+using System.Management;
+
+namespace Light.Utility
+{
+    /// <summary>
+    /// Instances are created only through Get. A field stays long.MinValue when WMI reports that
+    /// property as null, so long.MinValue means "not reported".
+    /// </summary>
+    public class Memory
+    {
+        #region Private Fields
+        private long _pageFileSize = long.MinValue;
+        private long _pysicalMemorySize = long.MinValue;
+        private long _virtualMemorySize = long.MinValue;
+        #endregion
+
+        #region Private Constructors
+
+        private Memory()
+        {
+        }
+
+        #endregion          
+
+        #region Public Properties
+
+        internal static Memory[] Get()
+        {
+            List<Memory> memories = new List<Memory>();
+            // Each returned WMI object becomes one Memory entry. No results give an empty array.
+            ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT * FROM Win32_LogicalMemoryConfiguration");
+            Memory memory;
+            foreach (ManagementObject mo in searcher.Get())
+            {
+                memory = new Memory();
+                if (mo.Properties["TotalPageFileSpace"].Value != null)
+                {
+                    // The WMI value is converted through its string form to long.
+                    memory._pageFileSize = long.Parse(mo.Properties["TotalPageFileSpace"].Value.ToString());
+                }
+                if (mo.Properties["TotalVirtualMemory"].Value != null)
+                {
+                    memory._virtualMemorySize = long.Parse(mo.Properties["TotalVirtualMemory"].Value.ToString());
+                }
+                if (mo.Properties["TotalPhysicalMemory"].Value != null)
+                {
+                    memory._pysicalMemorySize = long.Parse(mo.Properties["TotalPhysicalMemory"].Value.ToString());
+                }
+                memories.Add(memory);
+            }
+            return memories.ToArray();
+        }
+
+        public long TotalPageFileSpace
+        {
+            get
+            {
+                return _pageFileSize;
+            }
+        }
+
+        public long TotalPhysicalMemory
+        {
+            get
+            {
+                return _pysicalMemorySize;
+            }
+        }
+
+        public long TotalVirtualMemory
+        {
+            get
+            {
+                return _virtualMemorySize;
+            }
+        }
+        #endregion
+    }
+}
