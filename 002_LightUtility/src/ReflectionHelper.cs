@@ -365,6 +365,11 @@ namespace Light.Utility
                            throw new InvalidCastException(string.Format("“{0}”列“{1}”值格式不正确，应为：{2}！", exinfoName, value, info_type.Name));
                        }
                    }
+                   else
+                   {
+                       // A nested model (such as one created for a dotted path) is assigned as it is.
+                       info.SetValue(model, value, null);
+                   }
                }//动态列添加的结果集
                else if (model is IList && model.GetType().IsGenericType)
                {

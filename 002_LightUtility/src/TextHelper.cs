@@ -158,10 +158,10 @@ namespace Light.Utility
         /// <param name="filePath">文件绝对路径</param>
         private static void IfNotExistDirectoryCreate(string filePath)
         {
-            // The folder is everything before the last '\' segment. For example, "C:\data\log.txt"
-            // drops "log.txt" (7 characters) and leaves "C:\data\". Only '\' is treated as a
-            // separator.
-            string[] dirs = filePath.Split('\\');
+            // The folder is everything before the last separator. For example, "C:\data\log.txt"
+            // drops "log.txt" (7 characters) and leaves "C:\data\". Both '\' and '/' are treated
+            // as separators.
+            string[] dirs = filePath.Split('\\', '/');
             string trimStr = filePath.Substring(0, filePath.Length - dirs[dirs.Length - 1].Length);
             if (!Directory.Exists(trimStr))
             {

@@ -226,7 +226,7 @@ namespace Light.Utility
 
         public static string GetValue(System.Xml.XmlElement element, string defaultValue)
         {
-            string tempValue = element.Value;
+            string tempValue = element.InnerText;
             if (tempValue != null)
                 defaultValue = tempValue;
 
@@ -237,7 +237,7 @@ namespace Light.Utility
         {
             bool tempValue = false;
             int intTemp = 0;
-            string strValue = element.Value;
+            string strValue = element.InnerText;
             if (strValue != null && bool.TryParse(strValue, out tempValue))
             {
                 defaultValue = tempValue;
@@ -253,7 +253,7 @@ namespace Light.Utility
         public static int GetValue(System.Xml.XmlElement element, int defaultValue)
         {
             int tempvalue = 0;
-            string strValue = element.Value;
+            string strValue = element.InnerText;
             if (strValue != null && int.TryParse(strValue, out tempvalue))
             {
                 defaultValue = tempvalue;
@@ -265,7 +265,7 @@ namespace Light.Utility
         public static decimal GetValue(System.Xml.XmlElement element, decimal defaultValue)
         {
             decimal tempvalue = 0;
-            string strValue = element.Value;
+            string strValue = element.InnerText;
             if (strValue != null && decimal.TryParse(strValue, out tempvalue))
             {
                 defaultValue = tempvalue;
@@ -277,7 +277,7 @@ namespace Light.Utility
         public static float GetValue(System.Xml.XmlElement element, float defaultValue)
         {
             float tempvalue = 0;
-            string strValue = element.Value;
+            string strValue = element.InnerText;
             if (strValue != null && float.TryParse(strValue, out tempvalue))
             {
                 defaultValue = tempvalue;
