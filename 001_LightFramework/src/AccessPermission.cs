@@ -14,7 +14,7 @@ namespace Light.Framework
     /// signed-in user, and an AppUser skips the task check.
     /// </summary>
     [Serializable]
-    public class AccessPermission : IUnrestrictedPermission
+    public class AccessPermission : IPermission, IUnrestrictedPermission
     {
         private bool _unrestricted = true;
         private string _taskCodes = null;

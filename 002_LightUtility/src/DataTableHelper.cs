@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.Data;
 
 namespace Light.Utility {
-    public class DataTableHelper {
-        public static List<T> ConvertTo<T>(DataTable dt) where T : class, new() {
+    public static class DataTableHelper {
+        public static List<T> ConvertTo<T>(this DataTable dt) where T : class, new() {
             return ConvertTo<T>(dt, null);
         }
 
@@ -89,7 +89,7 @@ namespace Light.Utility {
         /// <summary>
         /// 将 已声明了特性(DisplayName)的类型，转为DataTable，此处的Column就为DisplayName的值
         /// </summary>
-        public static DataTable ToDisplayTable<T>(params T[] models) {
+        public static DataTable ToDisplayTable<T>(this T[] models) {
             string tableName = ReflectionHelper.GetDisplayName(typeof(T), typeof(T).Name);
             string wellFormateTableName = tableName + "_" + DateTime.Now.ToString("yyyyMMdd_hhmmss");
             DataTable dt = new DataTable(wellFormateTableName);

@@ -1,7 +1,7 @@
 using System;
 
     namespace Light.Utility {
-	    public class DateHelper {
+	    public static class DateHelper {
 
             public static DateTime Empty = DateTime.MinValue.AddMilliseconds(1);
 
@@ -70,11 +70,11 @@ using System;
 			    }
 		    }
 		    #region 取得一天的开始与结束：0:0:0与23:59:59
-		    public static DateTime GetStartOfDay(DateTime date) {
+		    public static DateTime GetStartOfDay(this DateTime date) {
 			    return new DateTime(date.Year, date.Month, date.Day, 0, 0, 0, 0);
 		    }
 		
-		    public static DateTime GetEndOfDay(DateTime date) {
+		    public static DateTime GetEndOfDay(this DateTime date) {
 			    return new DateTime(date.Year, date.Month, date.Day, 23, 59, 59, 0);
 		    }
 

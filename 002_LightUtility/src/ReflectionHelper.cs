@@ -9,7 +9,7 @@ using System.Web;
 
 namespace Light.Utility
 {
-   public class ReflectionHelper
+   public static class ReflectionHelper
     {
         /// <summary>
         /// 指定类型查找某属性特性[DescriptionAttribute]描述，若没有则返回空
@@ -226,7 +226,7 @@ namespace Light.Utility
          return GetDisplayName(typeof(T),typeof(T).Name);
        }
 
-       public static string GetDisplayName(Type type)
+       public static string GetDisplayName(this MemberInfo type)
        {
            return GetDisplayName(type, type.Name);
        }
@@ -409,7 +409,7 @@ namespace Light.Utility
        /// <param name="info"></param>
        /// <param name="attributeProperyName"></param>
        /// <returns></returns>
-       public static string GetAttributeValue<TAttribute>(MemberInfo info, string attributeProperyName)
+       public static string GetAttributeValue<TAttribute>(this MemberInfo info, string attributeProperyName)
        {
            string value = string.Empty;
            object[] atts = info.GetCustomAttributes(typeof(TAttribute),true);
@@ -433,7 +433,7 @@ namespace Light.Utility
        /// <typeparam name="TAttribute"></typeparam>
        /// <param name="info"></param>
        /// <returns></returns>
-       public static bool HasAttribute<TAttribute>(MemberInfo info)
+       public static bool HasAttribute<TAttribute>(this MemberInfo info)
        {
            object[] atts = info.GetCustomAttributes(typeof(TAttribute), true);
            return atts != null && atts.Length > 0;

@@ -11,7 +11,7 @@ using System.Xml;
 namespace Light.Utility
 {
 
-    public class StringHelper
+    public static class StringHelper
     {
         #region Amead 根据要求解析大小写字段之间是不是添加空格
         /// <summary>
@@ -129,7 +129,7 @@ namespace Light.Utility
         /// </summary>
         /// <param name="value"></param>
         /// <returns></returns>
-        public static Boolean IsDateTime(object value)
+        public static Boolean IsDateTime(this object value)
         {
             // Text shorter than 6 characters is rejected before parsing, so short forms such as
             // "1/2/3" never count as dates.
@@ -664,7 +664,7 @@ namespace Light.Utility
         /// </summary>
         /// <param name="str"></param>
         /// <returns></returns>
-        public static DateTime ToDateTime(object str)
+        public static DateTime ToDateTime(this object str)
         {
             if (str == null || !IsDateTime(str)) return new DateTime();
             return DateTime.Parse(str.ToString());

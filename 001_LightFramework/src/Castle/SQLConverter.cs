@@ -45,8 +45,8 @@ namespace Light.Framework.Castle {
 				if (obj == null) {
 					//查找数据库匹配类型的Sql生成类
 					foreach (Type t in assembly.GetTypes()) {
-						//排除对象自身及非sealed类(排除已转换后的代理类)
-						if (t == type || !t.IsClass || !t.IsSealed || t.IsVisible || t.IsAbstract || t.BaseType.BaseType == typeof(Delegate))
+						//排除对象自身及非sealed类(排除已转换后的代理类)，以及无法创建实例的类（如编译器生成的类）
+						if (t == type || !t.IsClass || !t.IsSealed || t.IsVisible || t.IsAbstract || t.BaseType.BaseType == typeof(Delegate) || t.GetConstructor(Type.EmptyTypes) == null)
 							continue;
 						object instance = Activator.CreateInstance(t);
 						if (instance == null)

@@ -607,11 +607,13 @@ namespace Light.Framework.Castle
 		public virtual void TransactionCommit()
 		{
 			if (_transaction != null) _transaction.Commit();
+			_transaction = null;
 		}
 
 		public virtual void TransactionRollback()
 		{
 			if (_transaction != null) _transaction.Rollback();
+			_transaction = null;
 		}
 
 		public virtual void CacheParameterSet(string sql, params IDataParameter[] commandParameters)

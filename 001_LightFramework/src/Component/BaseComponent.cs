@@ -57,7 +57,7 @@ namespace Light.Framework.Component
                     var temp = o.GetOrderFields();
                     if (temp != null && temp.Keys.Count > 0)
                     {
-                        searchFields = temp;
+                        orderFields = temp.Values.ToList();
                     }
                 }
                 return orderFields;

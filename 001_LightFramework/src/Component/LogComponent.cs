@@ -12,7 +12,7 @@ namespace Light.Framework.Component
 
         public IList<Log> Search(SearchArgs args, int pageIndex, int pageSize, out int totalResult, LogType type)
         {
-            var exp = NHibernate.Criterion.Restrictions.Eq("LogType", type);
+            ICriterion exp = NHibernate.Criterion.Restrictions.Eq("LogType", type);
             // ToCriterion is called twice; an empty args value leaves only the LogType filter in
             // place.
             if (args != null && args.ToCriterion<Log>() != null)

@@ -72,12 +72,12 @@ namespace Light.Framework.Component
             return base.Delete(obj);
         }
 
-        protected override IList<User> Search(ICriterion criterion, int pageIndex, int pageSize, out int totalResult)
+        protected override IList<User> Search(DetachedCriteria criterion, int pageIndex, int pageSize, out int totalResult)
         {
             if (!ServerApplication.User.IsSuper)
             {
-                criterion = Restrictions.And(criterion, Restrictions.Eq("IsSuper", false));
-                criterion = Restrictions.And(criterion, Restrictions.Eq("Organization", ServerApplication.User.Organization));
+                criterion.Add(Restrictions.Eq("IsSuper", false));
+                criterion.Add(Restrictions.Eq("Organization", ServerApplication.User.Organization));
             }
             return base.Search(criterion, pageIndex, pageSize, out totalResult);
         }

@@ -1,9 +1,9 @@
 namespace Light.Framework.Model
 {
     using System.Collections.Generic;
-    using Castle.ActiveRecord;
+    using global::Castle.ActiveRecord;
     using System.ComponentModel;
-    using Light.Util;
+    using Light.Utility;
     using NHibernate.Criterion;
 
     [ActiveRecord("Dictionary")]

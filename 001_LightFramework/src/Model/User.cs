@@ -8,7 +8,7 @@ namespace Light.Framework.Model
     using Light;
     using Light.Utility;
 
-    using Castle.ActiveRecord;
+    using global::Castle.ActiveRecord;
 
     /// <summary>
     ///  用户定义

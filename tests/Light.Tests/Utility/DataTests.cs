@@ -103,7 +103,7 @@ namespace Light.Tests.Utility
             Assert.Contains("必填列", missing.Message);
             Assert.Throws<NotSupportedException>(() => DataTableHelper.ConvertTo<DataTests>(table));
 
-            DataTable display = DataTableHelper.ToDisplayTable(new Person { Name = "李四", Active = true });
+            DataTable display = DataTableHelper.ToDisplayTable(new[] { new Person { Name = "李四", Active = true } });
             Assert.StartsWith("人员表_", display.TableName);
             Assert.Equal("李四", display.Rows[0]["姓名"]);
             Assert.Equal("√", display.Rows[0]["在职"]);
