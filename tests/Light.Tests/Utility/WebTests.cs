@@ -14,12 +14,9 @@ namespace Light.Tests.Utility
 {
     public class WebTests
     {
-        static WebTests()
+        public WebTests()
         {
-            // Mono's System.Web reads its configuration through the application's paths, which a
-            // host such as xsp sets; here the test is the host.
-            AppDomain.CurrentDomain.SetData(".appPath", AppDomain.CurrentDomain.BaseDirectory);
-            AppDomain.CurrentDomain.SetData(".appVPath", "/");
+            AspNetHost.Init();
         }
 
         [Fact]
