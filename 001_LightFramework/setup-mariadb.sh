@@ -1,6 +1,6 @@
 #!/usr/bin/env bash
-# Starts MariaDB (installed with apt-get install mariadb-server) when it is not running, and creates
-# the database and user that Light.config names. The tables come from the mappings at start-up.
+# Starts MariaDB (installed with apt-get install mariadb-server) when it is not running, creates the
+# database and user that Light.config names, and the tables of schema.sql.
 set -euo pipefail
 if ! mysqladmin ping >/dev/null 2>&1; then
   mkdir -p /run/mysqld && chown mysql:mysql /run/mysqld
@@ -17,3 +17,4 @@ CREATE USER IF NOT EXISTS 'light'@'127.0.0.1' IDENTIFIED BY 'light';
 GRANT ALL ON light.* TO 'light'@'localhost';
 GRANT ALL ON light.* TO 'light'@'127.0.0.1';
 SQL
+mysql -uroot light < "$(dirname "$0")/schema.sql"

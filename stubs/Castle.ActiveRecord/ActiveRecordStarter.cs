@@ -57,9 +57,7 @@ namespace Castle.ActiveRecord
                 HasAndBelongsToManyAttribute many = Find<HasAndBelongsToManyAttribute>(property);
                 if (column != null)
                 {
-                    // Text columns are unbounded, as logs and messages can be long.
-                    xml.AppendFormat("<property name=\"{0}\" column=\"{1}\"{2}/>", property.Name, Quote(column.Column ?? property.Name),
-                        property.PropertyType == typeof(string) ? " length=\"16777215\"" : string.Empty);
+                    xml.AppendFormat("<property name=\"{0}\" column=\"{1}\"/>", property.Name, Quote(column.Column ?? property.Name));
                 }
                 else if (reference != null)
                 {

@@ -21,6 +21,12 @@ namespace Light.Tests.Framework
             {
                 if (!started)
                 {
+                    // The table of the tests' own entity, Note.
+                    using (ISQLExecuter executer = SQLManager.CreateExecuter(SQLManager.GetDbConnection()))
+                    {
+                        executer.ExecuteNonQuery("CREATE TABLE IF NOT EXISTS TestNotes (ID INT NOT NULL AUTO_INCREMENT PRIMARY KEY, Title VARCHAR(255), Amount INT, " +
+                            "TimeCreated DATETIME, TimeUpdated DATETIME, Organization_ID INT REFERENCES Organization (ID))");
+                    }
                     ServerApplication.Start(typeof(Db).Assembly);
                     started = true;
                 }
