@@ -44,7 +44,7 @@ namespace Light.Utility
         }
 
         //属性值为空时返回空字符串
-        private static string ReadText(ManagementObject mObject, string propertyName)
+        internal static string ReadText(ManagementObject mObject, string propertyName)
         {
             object value = mObject.Properties[propertyName].Value;
             return value != null ? value.ToString() : string.Empty;

@@ -20,10 +20,8 @@ namespace Light.Utility
             foreach (ManagementObject mObject in instances)
             {
                 HardDisk disk = new HardDisk();
-                object model = mObject.Properties["Model"].Value;
-                disk._model = model != null ? model.ToString() : string.Empty;
-                object interfaceType = mObject.Properties["InterfaceType"].Value;
-                disk._interfaceType = interfaceType != null ? interfaceType.ToString() : string.Empty;
+                disk._model = CPU.ReadText(mObject, "Model");
+                disk._interfaceType = CPU.ReadText(mObject, "InterfaceType");
 
                 object size = mObject.Properties["Size"].Value;
                 if (size != null)
