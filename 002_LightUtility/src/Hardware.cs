@@ -96,7 +96,7 @@ namespace Light.Utility
                     table.Rows.Add(new object[] { group, "制造商", managementObject["Manufacturer"] });
                     table.Rows.Add(new object[] { group, "类型", managementObject["Caption"] });
                     table.Rows.Add(new object[] { group, "运行速度", formatSpeed(long.Parse(managementObject["MaxClockSpeed"].ToString())) });
-                    table.Rows.Add(new object[] { group, "缓存大小", formatSize(long.Parse(managementObject["L2CacheSize"].ToString()), false) });
+                    table.Rows.Add(new object[] { group, "缓存大小", formatSize(long.Parse(managementObject["L2CacheSize"].ToString()), true) });
                 }
                 query = new ObjectQuery("SELECT * FROM Win32_bios");
                 foreach (ManagementObject managementObject in new ManagementObjectSearcher(scope, query).Get())

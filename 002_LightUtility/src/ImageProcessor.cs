@@ -132,7 +132,7 @@ namespace Light.Utility
         {
             try
             {
-                using (FileStream stream = new FileStream(fileName, FileMode.OpenOrCreate))
+                using (FileStream stream = new FileStream(fileName, FileMode.Create))
                 {
                     stream.Write(imageBytes, 0, imageBytes.Length);
                 }
@@ -242,7 +242,7 @@ namespace Light.Utility
             g.DrawImage(imageCode, 0, 0, imageCode.Width, imageCode.Height);
 
             int m_width = imageCode.Width / 2 - logoImg.Width / 2;
-            int m_height = imageCode.Width / 2 - logoImg.Width / 2;
+            int m_height = imageCode.Height / 2 - logoImg.Height / 2;
             g.DrawImage(logoImg, m_width, m_height, logoImg.Width, logoImg.Height);
 
             if (!string.IsNullOrEmpty(words))

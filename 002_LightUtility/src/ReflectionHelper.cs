@@ -116,9 +116,7 @@ namespace Light.Utility
            // without one (both keyed by an empty string), make Add throw ArgumentException.
            foreach (T obj in objs)
            {
-               // `obj as int?` yields a value only when the boxed value is an int; for an enum
-               // value the stored object is null.
-               values.Add(GetEnumDescription<T>(obj), obj as int?);
+               values.Add(GetEnumDescription<T>(obj), Convert.ToInt32(obj));
            }
 
            return values;
@@ -256,17 +254,13 @@ namespace Light.Utility
            PropertyInfo[] infos=typeof(TSource).GetProperties();
            foreach (PropertyInfo info in infos)
            {
-               // Writability is checked on the source property, not the target; only a property
-               // with the same name on TTarget receives the value.
-               if(info.CanWrite)
+               // Only a writable property with the same name on TTarget receives the value.
+               PropertyInfo targetInfo= typeof(TTarget).GetProperty(info.Name);
+               if(targetInfo!=null && targetInfo.CanWrite)
                {
-                   PropertyInfo targetInfo= typeof(TTarget).GetProperty(info.Name);
-                   if(targetInfo!=null)
-                   {
-                       // Values are assigned as they are, so reference-type properties end up
-                       // shared between source and target.
-                       targetInfo.SetValue(target, info.GetValue(source,null));
-                   }
+                   // Values are assigned as they are, so reference-type properties end up
+                   // shared between source and target.
+                   targetInfo.SetValue(target, info.GetValue(source,null));
                }
            }
        }

@@ -254,9 +254,8 @@ namespace Light.Utility
             }
             double num;
             string numString = value.ToString();
-            // The trimmed text is assigned to value but not used; parsing runs on the untrimmed
-            // string with the current culture.
-            value = numString.Trim();
+            // Parsing runs on the trimmed text with the current culture.
+            numString = numString.Trim();
             if (numString.Length == 0)
             {
                 return false;
@@ -703,13 +702,12 @@ namespace Light.Utility
             string floatPart = moneyStrs[1];
 
             // index 1 is the units digit and 2 the tens, e.g. 123.45 with 2 gives "2". index -1 is
-            // the first decimal, e.g. 123.45 with -1 gives "4". The decimal branch is guarded by
-            // the integer part's length, not the decimal part's.
+            // the first decimal, e.g. 123.45 with -1 gives "4".
             if (intPart.Length >= index && index > 0)
             {
                 valueStr = intPart.Substring(intPart.Length - index, 1);
             }
-            else if (index < 0 && intPart.Length > Math.Abs(index))
+            else if (index < 0 && floatPart.Length >= Math.Abs(index))
             {
                 valueStr = floatPart.Substring(-1 - index, 1);
             }
@@ -740,9 +738,7 @@ namespace Light.Utility
             int eIndex = 0;  //结束位置
             for (int i = 0; i < matches.Count; i++)
             {
-                // Extraction assumes double quotes; with single quotes IndexOf returns -1, so
-                // sIndex is 0 and the result keeps the "src=" prefix.
-                sIndex = matches[i].Value.IndexOf("\"") + 1;
+                sIndex = matches[i].Value.IndexOfAny(new[] { '"', '\'' }) + 1;
                 eIndex = matches[i].Value.Length - sIndex - 1;
                 afterCut = matches[i].Value.Substring(sIndex, eIndex);
 
@@ -823,11 +819,9 @@ namespace Light.Utility
         /// <returns></returns>
         public static string SubString(string str, string strStart, string strEnd)
         {
-            // The +1 skips just one character, so it is correct only for a one-character strStart.
-            // The second argument to Substring is a length, but it is computed from an end index.
-            int sIndex = str.IndexOf(strStart)+1;
-            int eIndex = str.IndexOf(strEnd) + strEnd.Length;
-            return str.Substring(sIndex, eIndex);
+            int sIndex = str.IndexOf(strStart) + strStart.Length;
+            int eIndex = str.IndexOf(strEnd, sIndex);
+            return str.Substring(sIndex, eIndex - sIndex);
         }
         #endregion
 

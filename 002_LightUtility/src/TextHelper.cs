@@ -188,7 +188,7 @@ namespace Light.Utility
                 byte byte4 = 0;
 
                 //保存当前Seek位置
-                long origPos = stream.Seek(0, SeekOrigin.Begin);
+                long origPos = stream.Seek(0, SeekOrigin.Current);
 
                 stream.Seek(0, SeekOrigin.Begin);
 
@@ -230,6 +230,7 @@ namespace Light.Utility
                     // The reader is not disposed, because disposing a BinaryReader also closes the
                     // stream the caller owns.
                     BinaryReader reader = new BinaryReader(stream);
+                    stream.Seek(0, SeekOrigin.Begin);
                     if (IsUTF8Bytes(reader.ReadBytes(len)))
                     {
                         targetEncoding = Encoding.UTF8;

@@ -67,8 +67,8 @@ namespace Light.Utility
         }
 
         /// <summary>
-        /// Tries "省", then "市", then "自治", and keeps the text up to the first character of the
-        /// match. If none is found, the index is 0 and the result is empty.
+        /// Tries "省", then "市", then "自治", and keeps the text up to the match, with "区" after
+        /// "自治". If none is found, the result is empty.
         /// </summary>
         public static string GetBelongsProvince(string strIPAddress)
         {
@@ -89,7 +89,7 @@ namespace Light.Utility
                 else
                 {
                     index = belongsInfo.IndexOf("自治") + 1;
-                    str = belongsInfo.Substring(0, index);
+                    str = belongsInfo.Substring(0, index > 0 ? index + 2 : 0);
                 }
             }
             return str;
@@ -189,14 +189,14 @@ namespace Light.Utility
         }
 
         /// <summary>
-        /// For a non-nullable value type, local is never null, so defaultValue is never used.
+        /// defaultValue is returned when nothing is stored under name.
         /// </summary>
         public static T GetSession<T>(string name, T defaultValue)
         {
-            T local = GetSession<T>(name);
-            if (local == null)
+            T local = defaultValue;
+            if (HttpContext.Current != null && HttpContext.Current.Session[name] != null)
             {
-                local = defaultValue;
+                local = GetSession<T>(name);
             }
             return local;
         }

@@ -29,7 +29,7 @@ namespace Light.Utility.HtmlTable
         {
             this._table = null;
             // Rows added through AddRange are given this collection's Table, which is still null
-            // at construction; Insert does not set Table.
+            // at construction.
             this.AddRange(value);
         }
 
@@ -113,6 +113,7 @@ namespace Light.Utility.HtmlTable
         /// </summary>
         public void Insert(int index, Row value)
         {
+            value.Table = this.Table;
             List.Insert(index, value);
         }
 

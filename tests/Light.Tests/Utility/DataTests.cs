@@ -38,6 +38,13 @@ namespace Light.Tests.Utility
         public Person Boss { get; set; }
     }
 
+    public class Badge
+    {
+        public string Name { get; set; }
+
+        public int Age { get { return -1; } }
+    }
+
     public class DataTests
     {
         [Fact]
@@ -82,6 +89,10 @@ namespace Light.Tests.Utility
             ReflectionHelper.Copy(p, copy);
             Assert.Same(p.Boss, copy.Boss);
             Assert.Equal(42, copy.Age);
+            Badge badge = new Badge();
+            ReflectionHelper.Copy(p, badge);
+            Assert.Equal(p.Name, badge.Name);
+            Assert.Equal(new Dictionary<string, object> { { "红色", 1 }, { "绿色", 2 }, { "", 4 } }, ReflectionHelper.GetEnumDescriptions<Color3>());
         }
 
         [Fact]

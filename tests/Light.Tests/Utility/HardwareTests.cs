@@ -56,6 +56,8 @@ namespace Light.Tests.Utility
             Assert.DoesNotContain("*", groups);
             Assert.Equal(new[] { "操作系统", "计算机", "处理器", "时区", "内存配置" }, groups);
             Assert.Contains(info.Rows.Cast<DataRow>(), r => (string)r["Name"] == "计算机名" && (string)r["Value"] == Environment.MachineName);
+            long l2 = long.Parse(File.ReadAllText("/sys/devices/system/cpu/cpu0/cache/index2/size").Trim().TrimEnd('K'));
+            Assert.Contains(info.Rows.Cast<DataRow>(), r => (string)r["Name"] == "缓存大小" && (string)r["Value"] == l2.ToString("#,0") + " KB");
 
             DataTable remote = Hardware.GetSystemInfo("unreachable-host.invalid", "u", "p");
             DataRow error = remote.Rows.Cast<DataRow>().Single();

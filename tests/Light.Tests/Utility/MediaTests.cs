@@ -22,6 +22,7 @@ namespace Light.Tests.Utility
             byte[] bytes = ImageProcessor.GetBytesFromImage(source);
             Assert.Equal(source.Size, ImageProcessor.GetImageFromBytes(bytes).Size);
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".png");
+            File.WriteAllBytes(path, new byte[bytes.Length + 100]);
             Assert.True(ImageProcessor.SaveImageFile(path, bytes));
             Assert.Equal(bytes, ImageProcessor.GetBytesFromFile(path));
             Assert.Equal(source.Size, ImageProcessor.GetImageFrom(path).Size);
@@ -55,6 +56,8 @@ namespace Light.Tests.Utility
             Image withLogo = ImageProcessor.QRCodeEncode(text + text, 8, logo, null, Color.White, Color.Black);
             Assert.Equal(Color.Red.ToArgb(), ((Bitmap)withLogo).GetPixel(withLogo.Width / 2, withLogo.Width / 2).ToArgb());
             Assert.Equal(text + text, ImageProcessor.QRCodeDecode(withLogo));
+            Bitmap combined = (Bitmap)ImageProcessor.Combine(new Bitmap(300, 150), logo);
+            Assert.Equal(Color.Red.ToArgb(), combined.GetPixel(150, 50).ToArgb());
             Assert.Equal(string.Empty, ImageProcessor.QRCodeDecode(null));
         }
 
@@ -81,6 +84,14 @@ namespace Light.Tests.Utility
             Assert.Equal(colour1, colour3);
             Assert.DoesNotContain("#000000", new[] { colour1, colour2 });
             Assert.Equal(string.Empty, new HtmlTableMaker().GetHtml((DataTable)null, "x"));
+
+            Table made = new Table { ColumnCount = 1 };
+            made.ColumnHeader.Cells.Add(new Cell("h"));
+            made.Rows.Add(new Row());
+            made.Rows.Insert(0, new Row());
+            made.Rows[0].Cells.Add(new Cell("a"));
+            made.Rows[1].Cells.Add(new Cell("b"));
+            Assert.DoesNotContain("bgcolor=#000000", new HtmlTableMaker().GetHtml(made));
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -47,6 +48,7 @@ namespace Light.Tests.Utility
             Assert.False(StringHelper.IsMobileNumber("12800000000"));
             Assert.True(StringHelper.IsNumeric("-1,234.5"));
             Assert.False(StringHelper.IsNumeric("1.2.3"));
+            Assert.True(StringHelper.IsNumeric(" 1.5", NumberStyles.AllowDecimalPoint));
             Assert.True(StringHelper.IsURL("http://localhost/a"));
             Assert.False(StringHelper.IsURL("localhost/a"));
             Assert.Equal("My URLName", StringHelper.Amead("MyURLName", ' '));
@@ -63,6 +65,9 @@ namespace Light.Tests.Utility
             Assert.Equal("2", StringHelper.SubDecimalPart(123.45m, 2));
             Assert.Equal("4", StringHelper.SubDecimalPart(123.45m, -1));
             Assert.Equal("", StringHelper.SubDecimalPart(103.45m, 2));
+            Assert.Equal("5", StringHelper.SubDecimalPart(0.5m, -1));
+            Assert.Equal("text", StringHelper.SubString("<b>text</b>", "<b>", "</b>"));
+            Assert.Equal(new[] { "a.png" }, StringHelper.GetImageSources("<img src='a.png'>"));
             string html = "<img src=\"/a/b.png\"><a href=\"http://x.org/page\">x</a><a href=\"rel.html\">r</a>";
             Assert.Equal(new[] { "/a/b.png" }, StringHelper.GetImageSources(html));
             Assert.True(StringHelper.ContainsImage(html));
@@ -109,6 +114,14 @@ namespace Light.Tests.Utility
             File.WriteAllText(Path.Combine(dir, "u16.txt"), "中文", Encoding.Unicode);
             Assert.Equal(Encoding.UTF8, TextHelper.GetEncoding(Path.Combine(dir, "u8.txt")));
             Assert.Equal(Encoding.Unicode, TextHelper.GetEncoding(Path.Combine(dir, "u16.txt")));
+            // "中文" in GBK, then ASCII: not UTF-8, and the caller's position is kept.
+            File.WriteAllBytes(Path.Combine(dir, "gbk.txt"), new byte[] { 0xD6, 0xD0, 0xCE, 0xC4, (byte)'a', (byte)'b' });
+            using (FileStream gbk = File.OpenRead(Path.Combine(dir, "gbk.txt")))
+            {
+                gbk.Position = 3;
+                Assert.Equal(Encoding.Default, TextHelper.GetEncoding(gbk));
+                Assert.Equal(3, gbk.Position);
+            }
             Directory.Delete(Path.GetDirectoryName(dir), true);
         }
 

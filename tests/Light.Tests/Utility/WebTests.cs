@@ -51,6 +51,9 @@ namespace Light.Tests.Utility
                 Assert.Equal("v", WebHelper.GetSession("n"));
                 Assert.Equal(1, WebHelper.GetSession<List<int>>("list")[0]);
                 Assert.Equal("d", WebHelper.GetSession("none", "d"));
+                Assert.Equal(7, WebHelper.GetSession<int>("count", 7));
+                WebHelper.SetSession("count", 3);
+                Assert.Equal(3, WebHelper.GetSession<int>("count", 7));
             }
             finally
             {
@@ -67,15 +70,17 @@ namespace Light.Tests.Utility
             probe.Stop();
             string prefix = "http://127.0.0.1:" + port + "/";
             HttpListener listener = new HttpListener();
-            listener.Prefixes.Add(prefix);
+            listener.Prefixes.Add("http://*:" + port + "/");
             listener.Start();
+            IWebProxy proxy = WebRequest.DefaultWebProxy;
             Task server = Task.Run(() =>
             {
-                for (int i = 0; i < 2; i++)
+                for (int i = 0; i < 3; i++)
                 {
                     HttpListenerContext ctx = listener.GetContext();
                     string body = new StreamReader(ctx.Request.InputStream).ReadToEnd();
-                    byte[] answer = Encoding.UTF8.GetBytes(ctx.Request.HttpMethod + " " + ctx.Request.Url.Query + " " + body + " 好");
+                    byte[] answer = ctx.Request.Url.Host == "127.0.0.1" ? Encoding.UTF8.GetBytes(ctx.Request.HttpMethod + " " + ctx.Request.Url.Query + " " + body + " 好")
+                        : Encoding.GetEncoding("gb2312").GetBytes("<li>本站主数据：内蒙古自治区 电信</li><li>参考数据一");
                     ctx.Response.OutputStream.Write(answer, 0, answer.Length);
                     ctx.Response.Close();
                 }
@@ -84,10 +89,14 @@ namespace Light.Tests.Utility
             {
                 Assert.Equal("GET ?a=1  好", WebHelper.GetData(prefix + "get", "a=1", Encoding.UTF8));
                 Assert.Equal("POST  b=2 好", WebHelper.PostData(prefix + "post", "b=2", Encoding.UTF8));
+                // The address lookup's site is reached through this listener as the proxy.
+                WebRequest.DefaultWebProxy = new WebProxy(prefix);
+                Assert.Equal("内蒙古自治区", WebHelper.GetBelongsProvince("192.0.2.1"));
                 Assert.True(server.Wait(10000));
             }
             finally
             {
+                WebRequest.DefaultWebProxy = proxy;
                 listener.Stop();
             }
             Assert.StartsWith("无法连接到服务器", WebHelper.GetData(prefix, null, Encoding.UTF8));
