@@ -37,12 +37,9 @@ namespace Light.Framework
             _unrestricted = (state == PermissionState.Unrestricted);
         }
 
-        /// <summary>
-        /// The copy keeps the unrestricted flag and task codes but not the demandAll setting.
-        /// </summary>
         public IPermission Copy()
         {
-            return new AccessPermission(_unrestricted, _taskCodes);
+            return new AccessPermission(_unrestricted, _taskCodes, _demandAll);
         }
         public virtual void Demand()
         {
@@ -51,8 +48,8 @@ namespace Light.Framework
                 throw new AccessSecurityException("因为未执行登录或者身份未验证，用户访问已被拒绝。");
             if (!String.IsNullOrEmpty(_taskCodes) && !(_user is AppUser))
             {
-                // Codes are split on Path.PathSeparator, so "a;b" on Windows names two tasks.
-                string[] _tasks = _taskCodes.Split(Path.PathSeparator);
+                // Codes are split on ';', so "a;b" names two tasks.
+                string[] _tasks = _taskCodes.Split(';');
                 int l = 0;
                 List<string> lt = new List<string>();
                 ITaskComponent tc = ServerApplication.ComponentFactory.Create<ITaskComponent>();
@@ -91,9 +88,6 @@ namespace Light.Framework
         {
             return null;
         }
-        /// <summary>
-        /// Reads only Unrestricted and TaskCodes; demandAll is neither read nor written here.
-        /// </summary>
         public void FromXml(SecurityElement elem)
         {
             if (elem == null)
@@ -107,6 +101,10 @@ namespace Light.Framework
             s = elem.Attribute("TaskCodes");
             if (s != null)
                 _taskCodes = s;
+
+            s = elem.Attribute("DemandAll");
+            if (s != null)
+                _demandAll = Boolean.Parse(s);
         }
         public SecurityElement ToXml()
         {
@@ -116,6 +114,7 @@ namespace Light.Framework
             esd.AddAttribute("Unrestricted", _unrestricted.ToString());
             if (_taskCodes != null)
                 esd.AddAttribute("TaskCodes", _taskCodes);
+            esd.AddAttribute("DemandAll", _demandAll.ToString());
             return esd;
         }
         public bool IsUnrestricted()

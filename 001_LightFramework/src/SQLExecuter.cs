@@ -16,12 +16,10 @@ namespace Light.Framework {
 		public static IDbHelper SQLHelper {
 			get {
 				if (_SQLHelper == null) {
-					// The helper class is loaded from Light.Framework.dll in the application base
-					// folder by its name, e.g. DbType MySQL gives
-					// Light.Framework.DbHelper.MySQLSqlHelper.
-					String filePath = Path.Combine(AppDomain.CurrentDomain.SetupInformation.ApplicationBase, "Light.Framework.dll");
+					// The helper class is created from this assembly by its name, e.g. DbType MySQL
+					// gives Light.Framework.DbHelper.MySQLSqlHelper.
 					String fullName = "Light.Framework.DbHelper." + SQLExecuter.Database.ToString() + "SqlHelper";
-					_SQLHelper = Assembly.LoadFrom(filePath).CreateInstance(fullName) as IDbHelper;
+					_SQLHelper = typeof(SQLExecuter).Assembly.CreateInstance(fullName) as IDbHelper;
 				}
 				return _SQLHelper;
 			}

@@ -1,6 +1,8 @@
 // Stand-in for Castle ActiveRecord, which no package registry serves: saves, loads, queries and
 // deletes through NHibernate. Inside a TransactionScope every call shares the scope's session and
-// transaction; outside one each call opens a session and a transaction, flushes, commits and closes.
+// transaction, and a call that fails votes the scope's rollback and throws an ActiveRecordException
+// around the error; outside one each call opens a session and a transaction, flushes, commits and
+// closes.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -98,7 +100,15 @@ namespace Castle.ActiveRecord
             TransactionScope scope = TransactionScope.Current;
             if (scope != null)
             {
-                return work(scope.Session);
+                try
+                {
+                    return work(scope.Session);
+                }
+                catch (Exception e)
+                {
+                    scope.VoteRollBack();
+                    throw new ActiveRecordException(e.Message, e);
+                }
             }
             using (ISession session = SessionFactoryHolder.Instance.GetSessionFactory(null).OpenSession())
             using (ITransaction transaction = session.BeginTransaction())
@@ -108,6 +118,16 @@ namespace Castle.ActiveRecord
                 transaction.Commit();
                 return result;
             }
+        }
+    }
+
+    /// <summary>An operation that failed inside a TransactionScope; the inner exception is NHibernate's.</summary>
+    [Serializable]
+    public class ActiveRecordException : Exception
+    {
+        public ActiveRecordException(string message, Exception innerException)
+            : base(message, innerException)
+        {
         }
     }
 

@@ -1,5 +1,7 @@
 // Stand-in for Castle ActiveRecord, which no package registry serves: a unit of work over one
-// NHibernate session and transaction for the calls made while it is open on this thread.
+// NHibernate session and transaction for the calls made while it is open on this thread. A failed
+// call rolls the scope back; a failure of the flush or commit at its end throws an
+// ActiveRecordException around NHibernate's exception.
 using System;
 using NHibernate;
 
@@ -51,7 +53,8 @@ namespace Castle.ActiveRecord
             rollback = true;
         }
 
-        /// <summary>The outermost scope commits unless a rollback was voted, else rolls back.</summary>
+        /// <summary>The outermost scope commits unless a rollback was voted, else rolls back; the transaction's
+        /// Dispose rolls back a commit that failed.</summary>
         public void Dispose()
         {
             current = outer;
@@ -70,6 +73,10 @@ namespace Castle.ActiveRecord
                     session.Flush();
                     transaction.Commit();
                 }
+            }
+            catch (HibernateException e)
+            {
+                throw new ActiveRecordException(e.Message, e);
             }
             finally
             {

@@ -34,19 +34,20 @@ namespace Light.Framework.Castle {
 				Assembly assembly = type.Assembly;
 				StringBuilder cacheKey = new StringBuilder();
 				foreach (object value in values) {
+					// Each value is written with its length and ended by ';', so ("1", "23") and
+					// ("12", "3") get different keys.
 					if (value != null)
-						cacheKey.Append(value.ToString());
+						cacheKey.Append(value.ToString().Length).Append(':').Append(value.ToString());
+					cacheKey.Append(';');
 				}
 				string assemblyName = assembly.GetName().Name;
-				// Null values add nothing to the key, so arguments (null, "x") and ("x") share one
-				// cache entry.
 				string key = string.Format("{0}_{1}_{2}", new Object[] { assemblyName, methodName, cacheKey.ToString() });
 				object obj = ServerApplication.Cache.Get(key);
 				if (obj == null) {
 					//查找数据库匹配类型的Sql生成类
 					foreach (Type t in assembly.GetTypes()) {
-						//排除对象自身及非sealed类(排除已转换后的代理类)，以及无法创建实例的类（如编译器生成的类）
-						if (t == type || !t.IsClass || !t.IsSealed || t.IsVisible || t.IsAbstract || t.BaseType.BaseType == typeof(Delegate) || t.GetConstructor(Type.EmptyTypes) == null)
+						//排除对象自身及非sealed类(排除已转换后的代理类)，以及无法创建实例的类（如编译器生成的类、开放泛型类）
+						if (t == type || !t.IsClass || !t.IsSealed || t.IsVisible || t.IsAbstract || t.BaseType.BaseType == typeof(Delegate) || t.GetConstructor(Type.EmptyTypes) == null || t.ContainsGenericParameters)
 							continue;
 						object instance = Activator.CreateInstance(t);
 						if (instance == null)

@@ -608,12 +608,14 @@ namespace Light.Framework.Castle
 		{
 			if (_transaction != null) _transaction.Commit();
 			_transaction = null;
+			_mustRollBack = false;
 		}
 
 		public virtual void TransactionRollback()
 		{
 			if (_transaction != null) _transaction.Rollback();
 			_transaction = null;
+			_mustRollBack = false;
 		}
 
 		public virtual void CacheParameterSet(string sql, params IDataParameter[] commandParameters)

@@ -38,9 +38,9 @@ namespace Light.Framework.Component
         public OperateResult Save(string key, string value)
         {
             var r = new OperateResult();
-            // Builds a new record from key and value, so Save always writes the entity as given
-            // rather than loading an existing row first.
-            var m = new SysParameter { Key = key, Value = value };
+            // An existing row keeps its other fields and takes the new value.
+            var m = Get(key) ?? new SysParameter { Key = key };
+            m.Value = value;
             try
             {
                 m.Save();

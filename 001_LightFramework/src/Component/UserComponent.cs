@@ -142,7 +142,7 @@ namespace Light.Framework.Component
                 base.SearchFields.Add("名称", "Name");
                 base.SearchFields.Add("邮箱", "Email");
                 base.SearchFields.Add("真实姓名", "RealName");
-                base.SearchFields.Add("电话", "Mobile");
+                base.SearchFields.Add("电话", "Phone");
                 base.SearchFields.Add("地址", "Address");
                 return base.SearchFields;
             }

@@ -9,7 +9,6 @@ namespace Light.Framework.Model
         { 
             get 
             {
-                PageIndex = TotalResults > 0 ? 1 : 0;
                 // Rounds up a partial last page: 25 results at PageSize 10 give 3 pages. PageSize
                 // must not be zero.
                 int pages = TotalResults / PageSize;

@@ -81,6 +81,8 @@ namespace Light.Tests.Framework
             PageArgs pageArgs = new PageArgs { PageIndex = 9, PageSize = 4 };
             Assert.Equal(2, notes.Search(new SearchArgs(tag, notes.SearchFields), pageArgs).Count);
             Assert.Equal(6, pageArgs.TotalResults);
+            Assert.Equal(2, pageArgs.TotalPages);
+            Assert.Equal(9, pageArgs.PageIndex);
             DataTable table = notes.SearchTable(new SearchArgs(tag, notes.SearchFields), new PageArgs { PageIndex = 1, PageSize = 3 });
             Assert.Equal(new[] { "5", "4", "3" }, table.Rows.Cast<DataRow>().Select(r => r["数量"].ToString()));
             Assert.Equal(6, notes.Count(new SearchArgs(tag, notes.SearchFields)));
@@ -104,6 +106,13 @@ namespace Light.Tests.Framework
             Assert.Equal(0, notes.Count(new SearchArgs(tag, notes.SearchFields)));
             Assert.Equal("没有符合条件的记录！", notes.Delete(made[0].ID).Message);
             Assert.Equal("要删除的记录不能为空！", notes.Delete(new List<Note>()).Message);
+
+            Task task = new Task { Code = Db.Unique("t"), Name = "任务" };
+            EntityMediator<Task>.Create(task);
+            Role role = new Role { Name = Db.Unique("r"), Organization = org };
+            role.Tasks.Add(task);
+            EntityMediator<Role>.Create(role);
+            Assert.Equal(" 数据正在使用中,请先删除其他相关信息！", new BaseComponent<Task>().Delete(task).Message);
         }
 
         [Fact]

@@ -74,7 +74,7 @@ namespace Light.Tests.Framework
                 new AccessPermission(true, read.Code).Demand();
             }
             Assert.Null(ServerApplication.User);
-            string both = read.Code + Path.PathSeparator + write.Code;
+            string both = read.Code + ";" + write.Code;
             Assert.Throws<AccessSecurityException>(() => new AccessPermission(true, both).Demand());
 
             Role role = new Role { Name = "读者" };
@@ -84,12 +84,14 @@ namespace Light.Tests.Framework
             new AccessSecurityAttribute(System.Security.Permissions.SecurityAction.Demand) { TaskCodes = read.Code }.CreatePermission().Demand();
             AccessSecurityException denied = Assert.Throws<AccessSecurityException>(() => new AccessPermission(true, both, true).Demand());
             Assert.Contains("修改(" + write.Code + ")", denied.Message);
+            Assert.Throws<AccessSecurityException>(() => new AccessPermission(true, both, true).Copy().Demand());
             Assert.Throws<AccessSecurityException>(() => new AccessPermission(true, write.Code).Demand());
 
             AccessPermission copy = new AccessPermission(System.Security.Permissions.PermissionState.None);
-            copy.FromXml(new AccessPermission(true, both).ToXml());
+            copy.FromXml(new AccessPermission(true, both, true).ToXml());
             Assert.Equal(both, copy.ToXml().Attribute("TaskCodes"));
             Assert.True(copy.IsUnrestricted());
+            Assert.Throws<AccessSecurityException>(() => copy.Demand());
         }
 
         private class ListAccess : IDataAccess<Note>

@@ -21,8 +21,10 @@ namespace Light.Tests.Framework
             ISysParameterComponent parameters = ServerApplication.ComponentFactory.Create<ISysParameterComponent>();
             string key = Db.Unique("k");
             Assert.Equal("保存成功！", parameters.Save(key, "1").Message);
+            Assert.True(parameters.Save(new SysParameter { Key = key, Value = "1", Description = "说明" }).IsSucced);
             Assert.True(parameters.Save(key, "2").IsSucced);
             Assert.Equal("2", parameters.Get(key).Value);
+            Assert.Equal("说明", parameters.Get(key).Description);
             Assert.Equal("2", parameters.GetValue(key));
             Assert.True(parameters.Save(new SysParameter { Key = key + "a", Value = "a" }, new SysParameter { Key = key + "b", Value = "b" }).IsSucced);
             Assert.Contains(parameters.Get(), p => p.Key == key + "b" && p.Value == "b");

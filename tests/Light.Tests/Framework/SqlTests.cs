@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.IO;
 using System.Linq;
 using Light.Framework.Castle;
 using Light.Framework.DbHelper;
@@ -18,6 +19,20 @@ namespace Light.Tests.Framework
         public string Sql_02(Database db)
         {
             return string.Empty;
+        }
+
+        public string Sql_03(Database db, string a, string b)
+        {
+            return "SELECT '" + a + "', '" + b + "'";
+        }
+    }
+
+    /// <summary>A generic class with a lambda: its compiler closure class is an open generic type in the caller's assembly.</summary>
+    internal static class Matcher<T>
+    {
+        public static Func<T, bool> EqualTo(T value)
+        {
+            return x => Equals(x, value);
         }
     }
 
@@ -144,11 +159,18 @@ namespace Light.Tests.Framework
                 Assert.ThrowsAny<Exception>(() => Insert(executer, table, 3, "duplicate"));
             }
             Assert.Equal(1, Rows());
+            using (ISQLExecuter executer = SQLManager.CreateExecuter(SQLManager.GetDbConnection(), true))
+            {
+                Assert.ThrowsAny<Exception>(() => Insert(executer, table, 1, "duplicate"));
+                executer.TransactionRollback();
+                Insert(executer, table, 5, "e");
+            }
+            Assert.Equal(2, Rows());
             using (ISQLExecuter executer = SQLManager.CreateExecuter(true))
             {
                 Insert(executer, table, 4, "d");
             }
-            Assert.Equal(2, Rows());
+            Assert.Equal(3, Rows());
         }
 
         [Fact]
@@ -214,12 +236,14 @@ namespace Light.Tests.Framework
             string given = "SELECT 0";
             string replaced = SQLConverter.Replace(typeof(SqlTests), given, "01", table);
             Assert.Equal("SELECT COUNT(*) FROM `" + table + "`", replaced);
-            Assert.Equal(replaced, ServerApplication.Cache.Get("Light.Tests_Sql_01_" + table));
+            Assert.Equal(replaced, ServerApplication.Cache.Get("Light.Tests_Sql_01_" + table.Length + ":" + table + ";"));
             Assert.Equal(given, SQLConverter.Replace(typeof(SqlTests), given, "02"));
             Assert.Equal(given, SQLConverter.Replace(typeof(SqlTests), given, "99"));
             Assert.Equal(given, SQLConverter.Replace(null, given, "01"));
-            ServerApplication.Cache.Add("Light.Tests_Sql_01_cached", "SELECT 42");
+            ServerApplication.Cache.Add("Light.Tests_Sql_01_6:cached;", "SELECT 42");
             Assert.Equal("SELECT 42", SQLConverter.Replace(typeof(SqlTests), given, "01", "cached"));
+            Assert.Equal("SELECT '1', '23'", SQLConverter.Replace(typeof(SqlTests), given, "03", "1", "23"));
+            Assert.Equal("SELECT '12', '3'", SQLConverter.Replace(typeof(SqlTests), given, "03", "12", "3"));
         }
 
         [Fact]
@@ -233,6 +257,25 @@ namespace Light.Tests.Framework
             Assert.Equal("@n", p.ParameterName);
             Assert.Equal("v", p.Value);
             Assert.Throws<ArgumentException>(() => Light.Framework.SQLExecuter.CreateParameter(0));
+
+            // As in a web site: the application base is the site's root and the assemblies are in its bin folder.
+            string bin = AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar);
+            AppDomain site = AppDomain.CreateDomain("site", null, new AppDomainSetup { ApplicationBase = Path.GetDirectoryName(bin),
+                PrivateBinPath = Path.GetFileName(bin), ConfigurationFile = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile });
+            try
+            {
+                site.DoCallBack(HelperInSite);
+                Assert.Equal(typeof(MySQLSqlHelper).FullName, site.GetData("helper"));
+            }
+            finally
+            {
+                AppDomain.Unload(site);
+            }
+        }
+
+        private static void HelperInSite()
+        {
+            AppDomain.CurrentDomain.SetData("helper", Light.Framework.SQLExecuter.SQLHelper.GetType().FullName);
         }
     }
 }

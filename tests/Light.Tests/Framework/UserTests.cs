@@ -83,6 +83,7 @@ namespace Light.Tests.Framework
             Assert.DoesNotContain(seen, u => u.IsSuper || u.Organization.ID != org.ID);
             ServerApplication.User = super;
             Assert.Contains(users.Search(new SearchArgs(super.Name, users.SearchFields), 1, 10, out total), u => u.ID == super.ID);
+            Assert.Contains(users.Search(new SearchArgs(super.Phone, users.SearchFields), 1, 10, out total), u => u.ID == super.ID);
         }
 
         [Fact]
