@@ -121,7 +121,7 @@ namespace Castle.ActiveRecord
         }
     }
 
-    /// <summary>An operation that failed inside a TransactionScope; the inner exception is NHibernate's.</summary>
+    /// <summary>An operation that failed inside a TransactionScope; the inner exception is the failure (NHibernate's for a database error).</summary>
     [Serializable]
     public class ActiveRecordException : Exception
     {
