@@ -38,11 +38,11 @@ namespace Light.Framework.Component
         public OperateResult Save(string key, string value)
         {
             var r = new OperateResult();
-            // An existing row keeps its other fields and takes the new value.
-            var m = Get(key) ?? new SysParameter { Key = key };
-            m.Value = value;
             try
             {
+                // An existing row keeps its other fields and takes the new value.
+                var m = Get(key) ?? new SysParameter { Key = key };
+                m.Value = value;
                 m.Save();
                 r.IsSucced = true;
                 r.Message = "保存成功！";

@@ -26,6 +26,7 @@ namespace Light.Tests.Framework
             Assert.Equal("2", parameters.Get(key).Value);
             Assert.Equal("说明", parameters.Get(key).Description);
             Assert.Equal("2", parameters.GetValue(key));
+            Assert.StartsWith("保存失败！", parameters.Save(null, "x").Message);
             Assert.True(parameters.Save(new SysParameter { Key = key + "a", Value = "a" }, new SysParameter { Key = key + "b", Value = "b" }).IsSucced);
             Assert.Contains(parameters.Get(), p => p.Key == key + "b" && p.Value == "b");
             Assert.Equal("删除成功！", parameters.Delete(key).Message);
