@@ -7,17 +7,22 @@ using Castle.Windsor.Configuration.Interpreters;
 namespace Light.Framework.Castle
 {
     /// <summary>
-    /// All instances share one static Windsor container built from the application configuration.
+    /// All instances share one static Windsor container built from the application configuration;
+    /// it is disposed with the last instance, and the next instance builds it again.
     /// </summary>
     public class ComponentFactory: IFactory, IDisposable
     {
         private static readonly object _syncRoot = new object();
+        private static int _instances = 0;
+        private bool _disposed = false;
 
         /// <summary>
         /// 默认构造函数
         /// </summary>
         public ComponentFactory()
         {
+            lock (_syncRoot)
+                _instances++;
             // Ensure the main container is ready to use
             if (_container == null)
             {
@@ -73,10 +78,17 @@ namespace Light.Framework.Castle
         /// </summary>
         public void Dispose()
         {
-            // Disposing any instance disposes the shared container for every other instance, and
-            // the field is left set.
-            if (_container != null)
-                _container.Dispose();
+            lock (_syncRoot)
+            {
+                if (_disposed)
+                    return;
+                _disposed = true;
+                if (--_instances == 0 && _container != null)
+                {
+                    _container.Dispose();
+                    _container = null;
+                }
+            }
         }
 
     }

@@ -79,11 +79,12 @@ namespace Light.Framework.Castle {
 						// returns null.
 						break;
 					}
-					// On a miss the default sql is cached too, so later calls skip the type scan.
+					// On a miss an empty string is cached, so later calls skip the type scan and
+					// fall back to their own sql.
 					if (reval != null)
 						ServerApplication.Cache.Add(key, reval);
 					else
-						ServerApplication.Cache.Add(key, sql);
+						ServerApplication.Cache.Add(key, string.Empty);
 				}else {
 					reval = obj as string;
 				}

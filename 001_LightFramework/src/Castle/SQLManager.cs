@@ -135,6 +135,8 @@ namespace Light.Framework.Castle
 		#region 变量
 		private Hashtable _paramCache = new Hashtable();
         private ISession _sess = null;
+        // 使用共享会话实例的执行者数，最后一个执行者释放时才释放会话
+        private static int _sessUsers = 0;
         private IDbTransaction _transaction = null;
         private IsolationLevel _isolationLevel = IsolationLevel.ReadCommitted;
         private bool _useTransaction = false;
@@ -193,6 +195,7 @@ namespace Light.Framework.Castle
                                             .GetSessionFactory(typeof(ActiveRecordBase)).OpenSession();
                 ServerApplication.Cache.Add("current_session", _sess);
             }
+            System.Threading.Interlocked.Increment(ref _sessUsers);
             DbConnection = _sess.Connection;
 			Factory = DbProviderFactories.GetFactory(InvariantName);
 			Init(useTransaction, level);
@@ -841,19 +844,19 @@ namespace Light.Framework.Castle
                             val = Convert.ToInt16(value);
                             break;
                         case "uint16":
-                            val = Convert.ToInt16(value);
+                            val = Convert.ToUInt16(value);
                             break;
 						case "int32":
 							val = Convert.ToInt32(value);
 							break;
 						case "uint32":
-							val = Convert.ToInt32(value);
+							val = Convert.ToUInt32(value);
 							break;
 						case "int64":
 							val = Convert.ToInt64(value);
 							break;
 						case "uint64":
-							val = Convert.ToInt64(value);
+							val = Convert.ToUInt64(value);
 							break;
 						case "boolean":
 							val = Convert.ToBoolean(value);
@@ -920,9 +923,9 @@ namespace Light.Framework.Castle
             }
             finally
             {
-                if (_sess != null)
+                if (_sess != null && System.Threading.Interlocked.Decrement(ref _sessUsers) == 0)
                 {
-                    // 将会话实例在会话提供者中释放
+                    // 最后一个执行者将会话实例在会话提供者中释放
                     ActiveRecordMediator.GetSessionFactoryHolder().ReleaseSession(_sess);
                 }
             }

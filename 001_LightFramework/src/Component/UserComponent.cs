@@ -63,7 +63,7 @@ namespace Light.Framework.Component
                 result.Message = "安全性措施,禁止当前操作！";
                 return result;
             }
-            if (obj.IsSystem)
+            if (obj != null && obj.IsSystem)
             {
                 result.IsSucced = false;
                 result.Message = "系统用户，不允许删除！";

@@ -39,8 +39,9 @@ namespace Light.Framework.Model
         }
 
         /// <summary>
-        /// Entries are equal when their Codes match, whatever Name or DisplayIndex hold. Passing
-        /// null or a non-Dictionary throws instead of returning false.
+        /// Entries are equal when their Codes match, whatever Name or DisplayIndex hold, and equal
+        /// entries share the Code's hash code. Passing null or a non-Dictionary throws instead of
+        /// returning false.
         /// </summary>
         public override bool Equals(object obj)
         {
@@ -50,7 +51,7 @@ namespace Light.Framework.Model
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return Code == null ? 0 : Code.GetHashCode();
         }
     }
 }

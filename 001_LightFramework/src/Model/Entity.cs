@@ -202,7 +202,7 @@ namespace Light.Framework.Model
                                 string displayName = !string.IsNullOrEmpty(attribute.DisplayName) ? attribute.DisplayName : ReflectionHelper.GetDisplayName(item);
                                 // If one property has several sortable attributes, the first one
                                 // kept wins.
-                                if (!result.Exists(i => i.Key.Key == columnName))
+                                if (!result.Exists(i => i.Key.Value == columnName))
                                     result.Add(new KeyValuePair<KeyValuePair<string,string>,int>(new KeyValuePair<string,string>(displayName, columnName), attribute.Index));
                             }
                         }
@@ -251,7 +251,7 @@ namespace Light.Framework.Model
                                 // the first is kept.
                                 string columnName = !string.IsNullOrEmpty(attribute.PropertyName) ? attribute.PropertyName : item.Name;
                                 string displayName = !string.IsNullOrEmpty(attribute.DisplayName) ? attribute.DisplayName : ReflectionHelper.GetDisplayName(item);
-                                if (!result.Exists(i => i.Key.Key == columnName))
+                                if (!result.Exists(i => i.Key.Value == columnName))
                                     result.Add(new KeyValuePair<KeyValuePair<string, string>, int>(new KeyValuePair<string, string>(displayName, columnName), attribute.DisplayIndex));
                             }
                         }

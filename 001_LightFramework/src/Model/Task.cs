@@ -91,7 +91,7 @@ namespace Light.Framework.Model
 
         /// <summary>
         /// Equality uses Code only: two Task objects with the same code are equal whatever their
-        /// IDs. Role.HasTask(Task) depends on this.
+        /// IDs, and share the Code's hash code. Role.HasTask(Task) depends on this.
         /// </summary>
         public override bool Equals(object obj)
         {
@@ -101,7 +101,7 @@ namespace Light.Framework.Model
         }
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return Code == null ? 0 : Code.GetHashCode();
         }
     }
 }

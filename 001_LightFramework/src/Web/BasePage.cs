@@ -85,9 +85,8 @@ namespace Light.Framework.Web {
 				Response.Flush();
 			}
 			finally {
-				// The source file is deleted even though it was passed in by the caller, and
-				// Response.End then stops the rest of the page.
-				File.Delete(filePath);
+				// The caller's file is kept for later downloads; Response.End then stops the rest of
+				// the page.
 				Response.End();
 			}
 

@@ -48,6 +48,8 @@ namespace Light.Tests.Framework
             Assert.True(role.HasTask("x, Edit"));
             Assert.False(user.HasTask("delete"));
             Assert.Equal("zhang (编辑员、访客) ", user.FriendlyName);
+            Assert.Single(new HashSet<Task> { task, new Task { Code = "edit" } });
+            Assert.Single(new HashSet<Dictionary> { new Dictionary { Code = "sex", Name = "性别" }, new Dictionary { Code = "sex" } });
 
             Organization org = new Organization { TimePaid = new DateTime(2020, 1, 2), TimeExpire = new DateTime(2021, 1, 2) };
             Assert.Equal("最近充值日期：2020-01-02 有效期至2021-01-02", org.TimeExpireDesc);

@@ -68,7 +68,7 @@ namespace Light.Tests.Framework
         }
 
         [Fact]
-        public void TransmitFileSendsAndDeletesTheFile()
+        public void TransmitFileSendsTheFileAndKeepsIt()
         {
             string path = Path.Combine(Path.GetTempPath(), Db.Unique("报表 ") + ".txt");
             File.WriteAllText(path, "内容");
@@ -76,7 +76,8 @@ namespace Light.Tests.Framework
             Assert.Equal("内容", host.Text);
             Assert.StartsWith("text/plain", host.Headers["Content-Type"]);
             Assert.Equal("attachment;filename=\"" + HttpUtility.UrlEncode(Path.GetFileName(path)) + "\"", host.Headers["content-disposition"]);
-            Assert.False(File.Exists(path));
+            Assert.Equal("内容", Request(page => page.Send(path)).Text);
+            File.Delete(path);
 
             AspNetHost missing = Request(page => page.Send(path));
             Assert.Equal(0, missing.Body.Length);

@@ -81,11 +81,15 @@ namespace Light.Tests.Framework
                 SQLManager.GetDbConnection("Light"),
                 SQLManager.CreateDbConnection(ApplicationSetting.ProviderName, ApplicationSetting.ConnectionString)
             };
-            using (ISQLExecuter session = SQLManager.CreateExecuter())
+            using (ISQLExecuter shared = SQLManager.CreateExecuter())
             {
-                Insert(session, table, 1, "会话");
-                Assert.Equal(Database.MySQL, session.DBMS);
-                Assert.True(session.IsDb(Database.MySQL));
+                using (ISQLExecuter session = SQLManager.CreateExecuter())
+                {
+                    Insert(session, table, 1, "会话");
+                    Assert.Equal(Database.MySQL, session.DBMS);
+                    Assert.True(session.IsDb(Database.MySQL));
+                }
+                Assert.Equal(1L, shared.ExecuteScalar("SELECT COUNT(*) FROM `" + table + "`"));
             }
             for (int i = 0; i < connections.Length; i++)
             {

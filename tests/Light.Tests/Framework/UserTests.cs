@@ -55,6 +55,7 @@ namespace Light.Tests.Framework
             Assert.Equal("系统用户，不允许修改！", users.Update(system).Message);
             Assert.True(users.Delete(users.Get(plain.ID)).IsSucced);
             Assert.Null(users.Get(plain.ID));
+            Assert.Equal("没有符合条件的记录！", users.Delete(plain.ID).Message);
         }
 
         [Fact]
