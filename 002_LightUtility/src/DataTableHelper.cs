@@ -56,7 +56,7 @@ namespace Light.Utility {
             if (string.IsNullOrEmpty(tableName)) {
                 throw new NotSupportedException("类型" + typeof(T).Name + "不支持导出！如需支持，请添加带Name参数的ImportField 特性标签");
             }
-            string wellFormateTableName = ReflectionHelper.GetImportField<T>() + "_" + DateTime.Now.ToString("yyyyMMdd_hhmmss");
+            string wellFormateTableName = ReflectionHelper.GetImportField<T>() + "_" + DateTime.Now.ToString("yyyyMMdd_HHmmss");
             DataTable dt = new DataTable(wellFormateTableName);
             Dictionary<string, string> dic = ReflectionHelper.GetImportFields<T>();
             foreach (string prop in dic.Keys) {
@@ -91,7 +91,7 @@ namespace Light.Utility {
         /// </summary>
         public static DataTable ToDisplayTable<T>(this T[] models) {
             string tableName = ReflectionHelper.GetDisplayName(typeof(T), typeof(T).Name);
-            string wellFormateTableName = tableName + "_" + DateTime.Now.ToString("yyyyMMdd_hhmmss");
+            string wellFormateTableName = tableName + "_" + DateTime.Now.ToString("yyyyMMdd_HHmmss");
             DataTable dt = new DataTable(wellFormateTableName);
             Dictionary<string, string> dic = ReflectionHelper.GetDisplayNames<T>();
             foreach (string prop in dic.Keys) {

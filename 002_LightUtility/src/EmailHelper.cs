@@ -52,14 +52,15 @@ namespace Light.Utility
 
             SmtpClient stmp = new SmtpClient();
             string[] tempAddress = email.FromAddress.Split('@');
-            string serverType = tempAddress[1].Split('.')[0];
+            // The SMTP host is "smtp." before the sender's whole domain, e.g. smtp.mail.example.cn.
+            string serverType = tempAddress[1];
             if (string.IsNullOrEmpty(email.UserName))
             {
                 email.UserName = tempAddress[0];
             }
             stmp.Credentials = new NetworkCredential(email.UserName, email.Password);
             stmp.Port = 25;
-            stmp.Host = "smtp." + serverType.ToLower() + ".com";
+            stmp.Host = "smtp." + serverType.ToLower();
             stmp.EnableSsl = true;
             
             try

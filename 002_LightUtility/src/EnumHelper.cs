@@ -32,7 +32,7 @@ namespace Light.Utility {
             ////如果枚举名称存在的话，则取出枚举名称的值返回
 			if( Enum.IsDefined(enumType, enumName_OR_enumValue) ) {
 				return (Enum) Enum.Parse(enumType, enumName_OR_enumValue);
-			} else if( int.TryParse(enumName_OR_enumValue, out enumV) ) { ///判断数字是否存在与枚举名称中
+			} else if( int.TryParse(enumName_OR_enumValue, out enumV) && Enum.IsDefined(enumType, Enum.ToObject(enumType, enumV)) ) { ///判断数字是否存在与枚举名称中
 				return (Enum) Enum.Parse(enumType, enumName_OR_enumValue);
 			} else {
 				///自动取出是否存在对应的枚举值（根据提供的值）
@@ -223,8 +223,8 @@ namespace Light.Utility {
 			foreach( Enum printE in array ) {
 				if( itemsIgnore.Contains(printE) ) continue;
 				string desc = GetEnumDesc(printE);
-				int value = ( int ) Enum.Parse(printE.GetType(), printE.ToString());
-				list.Add(desc, value);
+				int value = Convert.ToInt32(printE);
+				list[desc] = value;
 			}
 			return list;
 		}
@@ -237,7 +237,7 @@ namespace Light.Utility {
 			Dictionary<string, int> list = new Dictionary<string, int>();
 			foreach( Enum printE in itemsInclude ) {
 				string desc = GetEnumDesc(printE);
-				int value = ( int ) Enum.Parse(printE.GetType(), printE.ToString());
+				int value = Convert.ToInt32(printE);
 				list.Add(desc, value);
 			}
 			return list;

@@ -111,14 +111,16 @@ namespace Light.Utility
                     group = "时区";
                     table.Rows.Add(new object[] { group, "时区", managementObject["Caption"] });
                 }
-                query = new ObjectQuery("SELECT * FROM Win32_LogicalMemoryConfiguration");
+                // Win32_OperatingSystem holds the memory sizes (Win32_LogicalMemoryConfiguration is
+                // gone from current Windows).
+                query = new ObjectQuery("SELECT * FROM Win32_OperatingSystem");
                 foreach (ManagementObject managementObject in new ManagementObjectSearcher(scope, query).Get())
                 {
                     group = "内存配置";
                     // true prints these numbers as they are, without dividing by 1024.
-                    table.Rows.Add(new object[] { group, "页面文件", formatSize(long.Parse(managementObject["TotalPageFileSpace"].ToString()), true) });
-                    table.Rows.Add(new object[] { group, "虚拟内存", formatSize(long.Parse(managementObject["TotalVirtualMemory"].ToString()), true) });
-                    table.Rows.Add(new object[] { group, "物理内存", formatSize(long.Parse(managementObject["TotalPhysicalMemory"].ToString()), true) });
+                    table.Rows.Add(new object[] { group, "页面文件", formatSize(long.Parse(managementObject["SizeStoredInPagingFiles"].ToString()), true) });
+                    table.Rows.Add(new object[] { group, "虚拟内存", formatSize(long.Parse(managementObject["TotalVirtualMemorySize"].ToString()), true) });
+                    table.Rows.Add(new object[] { group, "物理内存", formatSize(long.Parse(managementObject["TotalVisibleMemorySize"].ToString()), true) });
                 }
                 query = new ObjectQuery("SELECT * FROM Win32_NetworkConnection");
                 foreach (ManagementObject managementObject in new ManagementObjectSearcher(scope, query).Get())

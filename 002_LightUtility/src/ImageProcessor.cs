@@ -95,9 +95,9 @@ namespace Light.Utility
             {
                 MemoryStream stream = new MemoryStream(imageBytes, true);
                 stream.Write(imageBytes, 0, imageBytes.Length);
+                // The stream stays open: the image reads from it for as long as it is used.
                 image = Image.FromStream(stream);
                 stream.Flush();
-                stream.Close();
                 return image;
             }
             catch
@@ -152,6 +152,7 @@ namespace Light.Utility
         {
             Graphics graph = Graphics.FromImage(img);
             graph.DrawString(words, font, brush, location);
+            graph.Dispose();
             return img;
         }
         #endregion
@@ -210,7 +211,8 @@ namespace Light.Utility
             }
 
             QRCodeDecoder decoder = new QRCodeDecoder();
-            return decoder.Decode(new QRCodeBitmapImage(new Bitmap(imageCode)));
+            using (Bitmap bitmap = new Bitmap(imageCode))
+                return decoder.Decode(new QRCodeBitmapImage(bitmap));
         }
         #endregion
 
@@ -236,7 +238,11 @@ namespace Light.Utility
             // 65.
             Image logoImg = Image.FromFile(imageLogoPath);
             if (logoImg.Height != 65 || logoImg.Width != 65)
-                logoImg = Resize(logoImg, 65, 65);
+            {
+                Image original = logoImg;
+                logoImg = Resize(original, 65, 65);
+                original.Dispose();
+            }
 
             Graphics g = Graphics.FromImage(imageCode);
             g.DrawImage(imageCode, 0, 0, imageCode.Width, imageCode.Height);
@@ -254,8 +260,10 @@ namespace Light.Utility
 
                 g.TextRenderingHint = TextRenderingHint.ClearTypeGridFit;
                 g.DrawString(words, font, Brushes.Orange, new Point(m_width, m_height + logoImg.Height));
+                font.Dispose();
             }
             g.Dispose();
+            logoImg.Dispose();
             return imageCode;
         }
         #endregion

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Text;
 using System.Linq;
+using System.Web;
 
 namespace Light.Utility
 {
@@ -28,9 +29,9 @@ namespace Light.Utility
                     sbJson.Append(":");
                     if (dt.Rows[i][j] != null)
                     {
-                        // Every value is written as a JSON string through ToString, so the number
-                        // 5 becomes "5".
-                        sbJson.Append("\"" + dt.Rows[i][j].ToString() + "\"");
+                        // Every value is written as an escaped JSON string through ToString, so the
+                        // number 5 becomes "5".
+                        sbJson.Append("\"" + HttpUtility.JavaScriptStringEncode(dt.Rows[i][j].ToString()) + "\"");
                     }
                     else
                     {
@@ -95,11 +96,12 @@ namespace Light.Utility
                 sb.Append("\"" + key + "\"");
                 sb.Append(":");
                 //属性值
-                sb.Append("\"" + ReflectionHelper.GetPropertyValue(obj, propertyName) + "\"");
+                sb.Append("\"" + HttpUtility.JavaScriptStringEncode(Convert.ToString(ReflectionHelper.GetPropertyValue(obj, propertyName))) + "\"");
                 sb.Append(",");
             }
-            // Removes the comma after the last written property.
-            sb.Remove(sb.Length - 1, 1);
+            // Removes the comma after the last written property, if any.
+            if (sb[sb.Length - 1] == ',')
+                sb.Remove(sb.Length - 1, 1);
             sb.Append("}");
             return sb.ToString();
         }

@@ -163,7 +163,8 @@ namespace Light.Utility
             {
                 cid = CultureInfo.CurrentCulture.LCID;
             }
-            return new CultureInfo(cid); 
+            // Currencies without a culture id (0) get the invariant culture.
+            return cid == 0 ? CultureInfo.InvariantCulture : new CultureInfo(cid); 
         }
 
         /// <summary>
@@ -177,9 +178,9 @@ namespace Light.Utility
             {
                 currency = CURRENCY_DEFAULT;
             }
-            if(_currencyTable.ContainsKey(currency))
+            if(_currencyTable.ContainsKey(currency.ToUpper()))
             {
-                return _currencyTable[currency].CurrencyName;
+                return _currencyTable[currency.ToUpper()].CurrencyName;
             }
             else
             {

@@ -29,23 +29,25 @@ namespace Light.Utility
         {
             List<Memory> memories = new List<Memory>();
             // Each returned WMI object becomes one Memory entry. No results give an empty array.
-            ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT * FROM Win32_LogicalMemoryConfiguration");
+            // Win32_OperatingSystem holds the memory sizes (Win32_LogicalMemoryConfiguration is gone
+            // from current Windows).
+            ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT * FROM Win32_OperatingSystem");
             Memory memory;
             foreach (ManagementObject mo in searcher.Get())
             {
                 memory = new Memory();
-                if (mo.Properties["TotalPageFileSpace"].Value != null)
+                if (mo.Properties["SizeStoredInPagingFiles"].Value != null)
                 {
                     // The WMI value is converted through its string form to long.
-                    memory._pageFileSize = long.Parse(mo.Properties["TotalPageFileSpace"].Value.ToString());
+                    memory._pageFileSize = long.Parse(mo.Properties["SizeStoredInPagingFiles"].Value.ToString());
                 }
-                if (mo.Properties["TotalVirtualMemory"].Value != null)
+                if (mo.Properties["TotalVirtualMemorySize"].Value != null)
                 {
-                    memory._virtualMemorySize = long.Parse(mo.Properties["TotalVirtualMemory"].Value.ToString());
+                    memory._virtualMemorySize = long.Parse(mo.Properties["TotalVirtualMemorySize"].Value.ToString());
                 }
-                if (mo.Properties["TotalPhysicalMemory"].Value != null)
+                if (mo.Properties["TotalVisibleMemorySize"].Value != null)
                 {
-                    memory._pysicalMemorySize = long.Parse(mo.Properties["TotalPhysicalMemory"].Value.ToString());
+                    memory._pysicalMemorySize = long.Parse(mo.Properties["TotalVisibleMemorySize"].Value.ToString());
                 }
                 memories.Add(memory);
             }

@@ -254,9 +254,9 @@ namespace Light.Utility
            PropertyInfo[] infos=typeof(TSource).GetProperties();
            foreach (PropertyInfo info in infos)
            {
-               // Only a writable property with the same name on TTarget receives the value.
+               // Only a readable property whose same-named TTarget property is writable is copied.
                PropertyInfo targetInfo= typeof(TTarget).GetProperty(info.Name);
-               if(targetInfo!=null && targetInfo.CanWrite)
+               if(info.CanRead && targetInfo!=null && targetInfo.CanWrite)
                {
                    // Values are assigned as they are, so reference-type properties end up
                    // shared between source and target.
@@ -337,12 +337,13 @@ namespace Light.Utility
                                info_type = System.Nullable.GetUnderlyingType(info_type);
 
                            // An empty text value leaves a value-type property unchanged instead of
-                           // failing to convert.
-                           if(info_type.IsSubclassOf(typeof(ValueType))&&string.IsNullOrEmpty(value.ToString()))
+                           // failing to convert; a null value is assigned as it is (null, or the
+                           // type's default for a non-nullable property).
+                           if(value != null && info_type.IsSubclassOf(typeof(ValueType))&&string.IsNullOrEmpty(value.ToString()))
                            {
                                return;
                            }
-                           info.SetValue(model, Convert.ChangeType(value, info_type), null);
+                           info.SetValue(model, value == null ? null : Convert.ChangeType(value, info_type), null);
                        }
                        catch (ArgumentException)
                        {
@@ -499,14 +500,18 @@ namespace Light.Utility
                for (int i = 0; i < number - 1; i++)
                {
                    string proName = pro_paths[i];
-                   // "[0]" segments are skipped on reads, so "Items[0].Name" reads Name from the
-                   // object found at the "Items" level's parent chain. A null midway makes every
-                   // later read return null.
+                   // A "[0]" segment reads the list's first element, so "Items[0].Name" reads Name
+                   // of Items[0]. A null or empty list midway makes every later read return null.
                    if (!proName.Contains("[0]"))
                    {
                        submodel = GetPropertyValue<object>(parentModel, proName);
 
                        parentModel = submodel;
+                   }
+                   else
+                   {
+                       IList list = GetPropertyValue<object>(parentModel, proName.Split('[')[0]) as IList;
+                       parentModel = list != null && list.Count > 0 ? list[0] : null;
                    }
                    
                }

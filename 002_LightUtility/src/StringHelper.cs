@@ -160,9 +160,8 @@ namespace Light.Utility
             {
                 return false;
             }
-            // There is no ^ anchor, so text that merely ends with an address-like part still
-            // matches.
-            string sRegExp = @"\w+((-\w+)|(\.\w+))*\@[A-Za-z0-9]+((\.|-)[A-Za-z0-9]+)*\.[A-Za-z0-9]+$";
+            // The pattern is anchored at both ends, so the whole text must be an address.
+            string sRegExp = @"^\w+((-\w+)|(\.\w+))*\@[A-Za-z0-9]+((\.|-)[A-Za-z0-9]+)*\.[A-Za-z0-9]+$";
             Regex regex = new Regex(sRegExp);
             return regex.Match(address.ToString()).Success;
         }
@@ -476,11 +475,11 @@ namespace Light.Utility
                             if (keyValues.Length > 1)
                             {
                                 // The value is everything after the first separ2, so "a=b=c" gives
-                                // key a and value "b=c". A repeated key makes Add throw, and pairs
-                                // with a blank key are dropped.
+                                // key a and value "b=c". A repeated key keeps its last value, and
+                                // pairs with a blank key are dropped.
                                 value = par.Remove(0, par.IndexOf(separ2) + 1).Trim();
                             }
-                            parameters.Add(keyValues[0], value);
+                            parameters[keyValues[0]] = value;
                         }
                     }
                 }
@@ -505,9 +504,10 @@ namespace Light.Utility
                 string[] inputs = input.Split(separ);
                 foreach (string temp in inputs)
                 {
-                    // IsNumeric also accepts ',' and '.', which int.Parse then rejects, so such
-                    // items make this throw FormatException.
-                    if (IsNumeric(temp)) ids.Add(int.Parse(temp));//保留正负数
+                    // IsNumeric also accepts ',' and '.', which int.TryParse then rejects, so such
+                    // items are skipped.
+                    int id;
+                    if (IsNumeric(temp) && int.TryParse(temp, out id)) ids.Add(id);//保留正负数
                 }
             }
             return ids;
@@ -561,9 +561,8 @@ namespace Light.Utility
                     c[i] = (char)12288;
                     continue;
                 }
-                // Every character below 127 is shifted, including control characters 0–31, which
-                // map outside the full-width block.
-                if (c[i] < 127)
+                // Characters 33–126 are shifted onto the full-width block; control characters stay.
+                if (c[i] > 32 && c[i] < 127)
                     c[i] = (char)(c[i] + 65248);
             }
             return new string(c);
@@ -641,8 +640,10 @@ namespace Light.Utility
         /// <returns></returns>
         public static int ToInt(object str)
         {
-            if (str == null || !IsNumeric(str)) return 0;
-            return int.Parse(str.ToString());
+            // Text that is numeric but not an integer, such as "1.5", also returns 0.
+            int value;
+            if (str == null || !IsNumeric(str) || !int.TryParse(str.ToString(), out value)) return 0;
+            return value;
         }
         #endregion
         #region ToString 装换成字符串
@@ -694,9 +695,8 @@ namespace Light.Utility
         public static string SubDecimalPart(decimal money, int index)
         {
             string valueStr = string.Empty;
-            // "F8" always yields a '.' part with 8 digits under a culture that uses '.'. Under a
-            // culture using ',' there is no moneyStrs[1], and that index throws.
-            string[] moneyStrs = money.ToString("F8").Split('.');
+            // "F8" with the invariant culture always yields a '.' part with 8 digits.
+            string[] moneyStrs = money.ToString("F8", CultureInfo.InvariantCulture).Split('.');
 
             string intPart = moneyStrs[0];
             string floatPart = moneyStrs[1];
@@ -778,12 +778,12 @@ namespace Light.Utility
 
             for (int i = 0; i < matches.Count; i++)
             {
-                sIndex = matches[i].Value.IndexOf("\"") + 1;
+                sIndex = matches[i].Value.IndexOfAny(new[] { '"', '\'' }) + 1;
                 // The match may run past the closing quote, since [^>]* is greedy, so the text is
-                // cut again at the first '"' after the opening one.
+                // cut again at the first quote like the opening one.
                 eIndex = matches[i].Value.Length - sIndex;
                 atrLink = matches[i].Value.Substring(sIndex, eIndex);
-                eIndex = atrLink.IndexOf("\"");
+                eIndex = atrLink.IndexOf(matches[i].Value[sIndex - 1]);
     
                 //存在外链，但没有链接，如：mailto 链接，考虑其它一些外链的情况
                 if (eIndex < 0)

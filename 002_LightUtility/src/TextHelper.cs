@@ -13,16 +13,16 @@ namespace Light.Utility
         /// 读取文本内容
         /// </summary>
         /// <param name="filePath">文件绝对路径</param>
-        /// <returns>读取内容</returns>
+        /// <returns>读取内容，无法读取时为 null</returns>
         public static string ReadString(string filePath)
         {
             try
             {
                 return File.ReadAllText(filePath);
             }
-            catch (Exception ex)
+            catch
             {
-                return ex.Message;
+                return null;
             }
         }
         /// <summary>
@@ -37,12 +37,12 @@ namespace Light.Utility
                 // 针对目录不存在的情况进行处理
                 IfNotExistDirectoryCreate(filePath);
                 // Overwrites any existing file. Failures, including a folder that cannot be
-                // created, are swallowed.
+                // created, reach the caller.
                 File.WriteAllText(filePath, data);
             }
             catch
             {
-                // ignored
+                throw;
             }
         }
         /// <summary>
@@ -55,13 +55,13 @@ namespace Light.Utility
             try
             {
                 // Each call writes the data plus CRLF, so one call adds one line. Unlike
-                // WriteString, this method does not create a missing folder, and any failure is
-                // swallowed.
+                // WriteString, this method does not create a missing folder; any failure reaches
+                // the caller.
                 File.AppendAllText(filePath, data + "\r\n");
             }
             catch
             {
-                // ignored
+                throw;
             }
         }
         /// <summary>
@@ -163,7 +163,8 @@ namespace Light.Utility
             // as separators.
             string[] dirs = filePath.Split('\\', '/');
             string trimStr = filePath.Substring(0, filePath.Length - dirs[dirs.Length - 1].Length);
-            if (!Directory.Exists(trimStr))
+            // A bare file name has no folder part and goes to the current folder.
+            if (trimStr.Length > 0 && !Directory.Exists(trimStr))
             {
                 Directory.CreateDirectory(trimStr);
             } 
@@ -255,7 +256,7 @@ namespace Light.Utility
 
             if (File.Exists(fileName))
             {
-                using (FileStream fs = new FileStream(fileName, FileMode.Open))
+                using (FileStream fs = new FileStream(fileName, FileMode.Open, FileAccess.Read))
                 {
                     targetEncoding = GetEncoding(fs);
                     fs.Close();

@@ -197,13 +197,11 @@ namespace System.Management
             {
                 case "win32_processor":
                     return Processors();
-                case "win32_logicalmemoryconfiguration":
-                    return new[] { new Dictionary<string, object> {
-                        { "TotalPhysicalMemory", MemInfo("MemTotal") },
-                        { "TotalVirtualMemory", MemInfo("MemTotal") + MemInfo("SwapTotal") },
-                        { "TotalPageFileSpace", MemInfo("SwapTotal") } } };
                 case "win32_operatingsystem":
                     return new[] { new Dictionary<string, object> {
+                        { "TotalVisibleMemorySize", MemInfo("MemTotal") },
+                        { "TotalVirtualMemorySize", MemInfo("MemTotal") + MemInfo("SwapTotal") },
+                        { "SizeStoredInPagingFiles", MemInfo("SwapTotal") },
                         { "Caption", OsRelease("PRETTY_NAME") ?? Environment.OSVersion.VersionString },
                         { "Version", Read("/proc/sys/kernel/osrelease") },
                         { "Manufacturer", OsRelease("NAME") },

@@ -36,6 +36,8 @@ namespace Light.Tests.Utility
         public string Secret { get; set; }
 
         public Person Boss { get; set; }
+
+        public List<Person> Staff { get; set; }
     }
 
     public class Badge
@@ -80,6 +82,12 @@ namespace Light.Tests.Utility
             Assert.Equal("老板", ReflectionHelper.GetPropertyValue(p, "Boss.Boss.Name"));
             Assert.Equal(42, p.Age);
             Assert.Equal(Color3.Green, p.Color);
+            ReflectionHelper.SetPropertyValue(p, "Age", null);
+            Assert.Equal(0, p.Age);
+            p.Staff = new List<Person>();
+            ReflectionHelper.SetPropertyValue(p, "Staff[0].Name", "员工");
+            Assert.Equal("员工", ReflectionHelper.GetPropertyValue(p, "Staff[0].Name"));
+            p.Age = 42;
             object value = "12";
             Assert.True(ReflectionHelper.TryChangeType<Person>("Age", ref value));
             Assert.Equal(12, value);
@@ -134,6 +142,9 @@ namespace Light.Tests.Utility
             Assert.Contains("\"Name\":\"n\"", json);
             Assert.DoesNotContain("Secret", json);
             Assert.DoesNotContain("\"Nick\"", json);
+            table.Rows.Add("3", "说\"a\\b\"\n");
+            Assert.EndsWith("{\"id\":\"3\",\"name\":\"说\\\"a\\\\b\\\"\\n\"}]", JsonConverter.DataTableToJson(table));
+            Assert.Contains("\"Name\":\"\\\"n\\\"\"", JsonConverter.ObjectToJson(new Person { Name = "\"n\"" }));
         }
     }
 }

@@ -62,10 +62,23 @@ namespace Light.Tests.Utility
             Assert.Equal(new[] { "a", "d" }, pars.Keys.ToArray());
             Assert.Equal("b=c", pars["a"]);
             Assert.Equal(new[] { 1, -2, 3 }, StringHelper.ToIntList("1,-2,x,3", ','));
+            Assert.Equal(new[] { 7 }, StringHelper.ToIntList("1.5;7", ';'));
+            Assert.Equal(0, StringHelper.ToInt("1.5"));
+            Assert.Equal(12, StringHelper.ToInt(" 12"));
             Assert.Equal("2", StringHelper.SubDecimalPart(123.45m, 2));
             Assert.Equal("4", StringHelper.SubDecimalPart(123.45m, -1));
             Assert.Equal("", StringHelper.SubDecimalPart(103.45m, 2));
             Assert.Equal("5", StringHelper.SubDecimalPart(0.5m, -1));
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal("4", StringHelper.SubDecimalPart(123.45m, -1));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
             Assert.Equal("text", StringHelper.SubString("<b>text</b>", "<b>", "</b>"));
             Assert.Equal(new[] { "a.png" }, StringHelper.GetImageSources("<img src='a.png'>"));
             string html = "<img src=\"/a/b.png\"><a href=\"http://x.org/page\">x</a><a href=\"rel.html\">r</a>";
@@ -106,6 +119,11 @@ namespace Light.Tests.Utility
             TextHelper.WriteString(text, "第一行");
             TextHelper.AppendString(text, "x");
             Assert.Equal("第一行x\r\n", TextHelper.ReadString(text));
+            Assert.Null(TextHelper.ReadString(Path.Combine(dir, "none.txt")));
+            Assert.ThrowsAny<IOException>(() => TextHelper.WriteString(Path.Combine(text, "x.txt"), "y"));
+            TextHelper.WriteBytes("light-bare.bin", new byte[] { 3 });
+            Assert.Equal(new byte[] { 3 }, File.ReadAllBytes("light-bare.bin"));
+            File.Delete("light-bare.bin");
             TextHelper.WriteBytes(Path.Combine(dir, "b", "c.bin"), new byte[] { 1, 2 });
             Assert.Equal(new byte[] { 1, 2 }, TextHelper.ReadBytes(Path.Combine(dir, "b", "c.bin")));
             TextHelper.Write(Path.Combine(dir, "d", "o.bin"), new List<string> { "x" });
@@ -114,6 +132,10 @@ namespace Light.Tests.Utility
             File.WriteAllText(Path.Combine(dir, "u16.txt"), "中文", Encoding.Unicode);
             Assert.Equal(Encoding.UTF8, TextHelper.GetEncoding(Path.Combine(dir, "u8.txt")));
             Assert.Equal(Encoding.Unicode, TextHelper.GetEncoding(Path.Combine(dir, "u16.txt")));
+            using (File.OpenRead(Path.Combine(dir, "u8.txt")))
+            {
+                Assert.Equal(Encoding.UTF8, TextHelper.GetEncoding(Path.Combine(dir, "u8.txt")));
+            }
             // "中文" in GBK, then ASCII: not UTF-8, and the caller's position is kept.
             File.WriteAllBytes(Path.Combine(dir, "gbk.txt"), new byte[] { 0xD6, 0xD0, 0xCE, 0xC4, (byte)'a', (byte)'b' });
             using (FileStream gbk = File.OpenRead(Path.Combine(dir, "gbk.txt")))
@@ -147,6 +169,7 @@ namespace Light.Tests.Utility
             Assert.Equal("壹仟贰佰叁拾肆元伍角", Localize.ToChineseCurrency(1234.5m));
             Assert.Equal("人民币", Localize.GetCurrencyName("CNY"));
             Assert.Equal("美元", Localize.GetCurrencyName("USD"));
+            Assert.Equal(CultureInfo.InvariantCulture, Localize.GetCultureInfo("TZS"));
             Assert.Equal("$1,234.50", Localize.ToCurrencyString("USD", 1234.5m));
             Assert.Equal(string.Empty, Localize.ToCurrencyString((decimal?)null));
             DateTime d = new DateTime(2024, 5, 6);
