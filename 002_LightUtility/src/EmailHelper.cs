@@ -104,7 +104,7 @@ namespace Light.Utility
             {
                 Result = subject + " 被取消。";
             }
-            if (e.Error != null)
+            else if (e.Error != null)
             {
                 Result = "错误：" + e.Error.ToString() + "。";
             }

@@ -159,16 +159,16 @@ namespace Light.Utility
         }
 
         /// <summary>
-        /// Anything under 1024 prints as "0 KB" (only for 0) or "1 KB". Otherwise the value is
-        /// divided by 1024 unless booleanFormatOnly is set. Example: 1536000 gives 1500, which
-        /// prints as "1,500.00" and then "1,500 KB".
+        /// A byte count under 1024 prints as "0 KB" (only for 0) or "1 KB". Otherwise the value is
+        /// divided by 1024 unless booleanFormatOnly is set (the value is already in KB, so 512 gives
+        /// "512 KB"). Example: 1536000 gives 1500, which prints as "1,500.00" and then "1,500 KB".
         /// </summary>
         private static string formatSize(long lSize, bool booleanFormatOnly)
         {
             string str = "";
             NumberFormatInfo provider = new NumberFormatInfo();
             long num = 0L;
-            if (lSize < 0x400L)
+            if (!booleanFormatOnly && lSize < 0x400L)
             {
                 if (lSize == 0L)
                 {
