@@ -178,9 +178,10 @@ namespace Light.Utility
             {
                 currency = CURRENCY_DEFAULT;
             }
-            if(_currencyTable.ContainsKey(currency.ToUpper()))
+            currency = currency.ToUpper();
+            if(_currencyTable.ContainsKey(currency))
             {
-                return _currencyTable[currency.ToUpper()].CurrencyName;
+                return _currencyTable[currency].CurrencyName;
             }
             else
             {
