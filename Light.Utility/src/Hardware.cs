@@ -167,8 +167,8 @@ namespace Light.Utility
         {
             string str = "";
             NumberFormatInfo provider = new NumberFormatInfo();
-            long num = 0L;
-            if (!booleanFormatOnly && lSize < 0x400L)
+            long kb = 0L;
+            if (!booleanFormatOnly && lSize < 1024)
             {
                 if (lSize == 0L)
                 {
@@ -178,18 +178,18 @@ namespace Light.Utility
                 {
                     str = "1";
                 }
-                return (str + " KB");
+                return str + " KB";
             }
             if (!booleanFormatOnly)
             {
-                num = lSize / 0x400L;
+                kb = lSize / 1024;
             }
             else
             {
-                num = lSize;
+                kb = lSize;
             }
-            str = num.ToString("n", provider).Replace(".00", "");
-            return (str + " KB");
+            str = kb.ToString("n", provider).Replace(".00", "");
+            return str + " KB";
         }
 
         /// <summary>
@@ -198,14 +198,11 @@ namespace Light.Utility
         /// </summary>
         private static string formatSpeed(long lSpeed)
         {
-            float num = 0f;
-            NumberFormatInfo provider = new NumberFormatInfo();
-            if (lSpeed < 0x3e8L)
+            if (lSpeed < 1000)
             {
-                return (lSpeed.ToString() + "M Hz");
+                return lSpeed.ToString() + "M Hz";
             }
-            num = ((float) lSpeed) / 1000f;
-            return (num.ToString() + "G Hz");
+            return (lSpeed / 1000f).ToString() + "G Hz";
         }
     }
 }

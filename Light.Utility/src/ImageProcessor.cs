@@ -23,19 +23,17 @@ namespace Light.Utility
             int height = img.Height;
             int width = img.Width;
             Bitmap bitmap = new Bitmap(width, height);
-            Bitmap bitmap2 = img;
             Color pixel = new Color();
             for (int i = 0; i < width; i++)
             {
-                for (int num3 = 0; num3 < height; num3++)
+                for (int j = 0; j < height; j++)
                 {
-                    pixel = bitmap2.GetPixel(i, num3);
-                    int num4 = 0;
+                    pixel = img.GetPixel(i, j);
                     int r = pixel.R;
                     int g = pixel.G;
                     int b = pixel.B;
-                    num4 = (((int) (0.7 * r)) + ((int) (0.2 * g))) + ((int) (0.1 * b));
-                    bitmap.SetPixel(i, num3, Color.FromArgb(num4, num4, num4));
+                    int grey = (int)(0.7 * r) + (int)(0.2 * g) + (int)(0.1 * b);
+                    bitmap.SetPixel(i, j, Color.FromArgb(grey, grey, grey));
                 }
             }
             return bitmap;

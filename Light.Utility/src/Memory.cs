@@ -11,7 +11,7 @@ namespace Light.Utility
     {
         #region Private Fields
         private long _pageFileSize = long.MinValue;
-        private long _pysicalMemorySize = long.MinValue;
+        private long _physicalMemorySize = long.MinValue;
         private long _virtualMemorySize = long.MinValue;
         #endregion
 
@@ -47,7 +47,7 @@ namespace Light.Utility
                 }
                 if (mo.Properties["TotalVisibleMemorySize"].Value != null)
                 {
-                    memory._pysicalMemorySize = long.Parse(mo.Properties["TotalVisibleMemorySize"].Value.ToString());
+                    memory._physicalMemorySize = long.Parse(mo.Properties["TotalVisibleMemorySize"].Value.ToString());
                 }
                 memories.Add(memory);
             }
@@ -66,7 +66,7 @@ namespace Light.Utility
         {
             get
             {
-                return _pysicalMemorySize;
+                return _physicalMemorySize;
             }
         }
 

@@ -192,8 +192,8 @@ namespace Light.Utility
                }
                else if (typeof(IList).IsAssignableFrom(proType)&&proType.IsGenericType)
                {
-                   Type type1=proType.GetGenericArguments()[0];
-                   Dictionary<string, string> innerFields = GetImportFields(type1);
+                   Type itemType=proType.GetGenericArguments()[0];
+                   Dictionary<string, string> innerFields = GetImportFields(itemType);
                    foreach (string pro in innerFields.Keys)
                    {
                        string proName = pro;

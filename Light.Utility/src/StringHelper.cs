@@ -216,7 +216,7 @@ namespace Light.Utility
             {
                 return false;
             }
-            bool flag = false;
+            bool hasPoint = false;
             for (int i = 0; i < numString.Length; i++)
             {
                 char c = numString[i];
@@ -225,11 +225,11 @@ namespace Light.Utility
                 {
                     if (c == '.')
                     {
-                        if ((i == 0) || flag)
+                        if ((i == 0) || hasPoint)
                         {
                             return false;
                         }
-                        flag = true;
+                        hasPoint = true;
                     }
                     else if (!IsNumeric(c))
                     {
@@ -534,7 +534,7 @@ namespace Light.Utility
                 // of '!'..'~'; subtracting 65248 maps them onto ASCII 33–126.
                 if (chars[i] == (char)12288)
                 {
-                    chars[i] = (char)' ';
+                    chars[i] = ' ';
                     continue;
                 }
 

@@ -31,10 +31,10 @@ namespace Light.Utility
             string str = string.Empty;
             string belongsInfo = GetBelongsInfo(strIPAddress);
             int index = belongsInfo.IndexOf("省") + 1;
-            int num2 = belongsInfo.IndexOf("市");
-            if ((num2 - index) > 0)
+            int cityEnd = belongsInfo.IndexOf("市");
+            if ((cityEnd - index) > 0)
             {
-                str = belongsInfo.Substring(index, num2 - index);
+                str = belongsInfo.Substring(index, cityEnd - index);
             }
             return str;
         }
@@ -52,11 +52,11 @@ namespace Light.Utility
         public static string GetBelongsInfo(string strIPAddress)
         {
             string s = GetData("http://www.ip138.com/ips1388.asp?ip=" + strIPAddress + "&action=2", null, Encoding.GetEncoding("gb2312"));
-            int num = s.IndexOf("本站主数据：") + "本站主数据：".Length;
-            int num2 = s.IndexOf("参考数据一");
-            if ((num2 - num) > 0)
+            int start = s.IndexOf("本站主数据：") + "本站主数据：".Length;
+            int end = s.IndexOf("参考数据一");
+            if ((end - start) > 0)
             {
-                return s.Substring(num, num2 - num).Replace("</li><li>", "");
+                return s.Substring(start, end - start).Replace("</li><li>", "");
             }
             return string.Empty;
         }
