@@ -50,15 +50,15 @@ namespace Light.Framework
             {
                 // Codes are split on ';', so "a;b" names two tasks.
                 string[] _tasks = _taskCodes.Split(';');
-                int l = 0;
-                List<string> lt = new List<string>();
+                int heldCount = 0;
+                List<string> missingTasks = new List<string>();
                 ITaskComponent tc = ServerApplication.ComponentFactory.Create<ITaskComponent>();
                 foreach (string s in _tasks)
                 {
                     if (_user.HasTask(s))
                     {
                         if (_demandAll)
-                            l += 1;
+                            heldCount += 1;
                         else
                             return;
                     }
@@ -66,14 +66,14 @@ namespace Light.Framework
                     {
                         // Each missing task is listed by name and code so the denial message says
                         // what to grant.
-                        lt.Add(tc.GetTaskByCode(s).Name + "(" + s + ")");
+                        missingTasks.Add(tc.GetTaskByCode(s).Name + "(" + s + ")");
                     }
                 }
                 // Reached only when no single-task match returned early; in demandAll mode it
                 // passes when the count equals all codes, e.g. 2 of 2.
-                if (l == _tasks.Length)
+                if (heldCount == _tasks.Length)
                     return;
-                throw new AccessSecurityException("用户 (" + _user.Name + ") 访问已被拒绝，需要获得权限 [" + string.Join("、", lt.ToArray()) + "] 才能执行此操作。");
+                throw new AccessSecurityException("用户 (" + _user.Name + ") 访问已被拒绝，需要获得权限 [" + string.Join("、", missingTasks.ToArray()) + "] 才能执行此操作。");
             }
         }
         public bool IsSubsetOf(IPermission target)

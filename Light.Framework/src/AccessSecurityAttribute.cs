@@ -14,8 +14,7 @@ namespace Light.Framework {
 
 		private String _taskCodes = null;
 		/// <summary>
-		/// When false, the permission presumably needs any one of the task codes rather than all;
-		/// that is decided by AccessPermission.
+		/// When false, AccessPermission admits a user who holds any one of the task codes.
 		/// </summary>
 		private bool demandAll = false;
 

@@ -60,18 +60,18 @@ namespace Light.Framework {
 			get {
 				// A missing or unknown DbType setting falls back to Firebird.
 				Database dbType = Database.Firebird;
-				String tmpdbType = System.Configuration.ConfigurationManager.AppSettings["DbType"];
-				if (String.IsNullOrEmpty(tmpdbType))
+				String dbTypeSetting = System.Configuration.ConfigurationManager.AppSettings["DbType"];
+				if (String.IsNullOrEmpty(dbTypeSetting))
 					return dbType;
 				// Matching ignores case and surrounding spaces.
-				tmpdbType = tmpdbType.ToUpper().Trim();
-				if (Database.Firebird.ToString().ToUpper() == tmpdbType) {
+				dbTypeSetting = dbTypeSetting.ToUpper().Trim();
+				if (Database.Firebird.ToString().ToUpper() == dbTypeSetting) {
 					dbType = Database.Firebird;
-				}else if (Database.MySQL.ToString().ToUpper() == tmpdbType) {
+				}else if (Database.MySQL.ToString().ToUpper() == dbTypeSetting) {
 					dbType = Database.MySQL;
-				}else if (Database.SqlServer.ToString().ToUpper() == tmpdbType) {
+				}else if (Database.SqlServer.ToString().ToUpper() == dbTypeSetting) {
 					dbType = Database.SqlServer;
-				} else if (Database.Oracle.ToString().ToUpper() == tmpdbType) {
+				} else if (Database.Oracle.ToString().ToUpper() == dbTypeSetting) {
 					dbType = Database.Oracle;
 				}
 				return dbType;
@@ -90,9 +90,9 @@ namespace Light.Framework {
 		/// 得到IDbDataParameter参数的方法
 		/// </summary>
 		public static IDbDataParameter CreateParameter(string name, object value) {
-			IDbDataParameter filterDataParams = CreateParameter();
-			SetParameter(filterDataParams, name, value);
-			return filterDataParams;
+			IDbDataParameter parameter = CreateParameter();
+			SetParameter(parameter, name, value);
+			return parameter;
 		}
 
 		/// <summary>

@@ -53,7 +53,7 @@ namespace Light.Framework.Castle
 
 		public static IDbConnection CreateDbConnection(string providerName, string dbConnectionString)
 		{
-			if (string.IsNullOrEmpty(providerName)) throw new ArgumentNullException("typeName");
+			if (string.IsNullOrEmpty(providerName)) throw new ArgumentNullException("providerName");
 
 			DbProviderFactory factory = DbProviderFactories.GetFactory(providerName);
 
@@ -465,8 +465,7 @@ namespace Light.Framework.Castle
 
 				try
 				{
-					int res = cmd.ExecuteNonQuery();
-					return res;
+					return cmd.ExecuteNonQuery();
 				}
 				catch
 				{
@@ -682,7 +681,7 @@ namespace Light.Framework.Castle
                 }
                 else if (value is string && ((string)value).Length == 0)
                 {
-                    parame.Value = new String(' ', 1); ;
+                    parame.Value = new String(' ', 1);
                 }
                 else
                 {

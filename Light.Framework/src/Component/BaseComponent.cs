@@ -78,9 +78,7 @@ namespace Light.Framework.Component
         [AccessSecurity(SecurityAction.Demand)]
         public virtual OperateResult Delete(int id)
         {
-            var rs = new OperateResult { IsSucced = false };
-            var m = Get(id);
-            return Delete(m);
+            return Delete(Get(id));
         }
 
         [AccessSecurity(SecurityAction.Demand)]
@@ -200,9 +198,7 @@ namespace Light.Framework.Component
 
         public virtual IList<T> Search(SearchArgs searchArgs, Light.Framework.Model.PageArgs pageArgs)
         {
-            // The value read here is only a starting value; the out argument of Search replaces it
-            // before it is written back to pageArgs.
-            var totalResult = pageArgs.TotalResults;
+            int totalResult;
             var dc = GetDetachedCriteria(searchArgs);
             var result = Search(dc, pageArgs.PageIndex, pageArgs.PageSize, out totalResult);
             pageArgs.TotalResults = totalResult;
@@ -211,7 +207,7 @@ namespace Light.Framework.Component
 
         public virtual DataTable SearchTable(SearchArgs searchArgs, Light.Framework.Model.PageArgs pageArgs)
         {
-            var totalResult = pageArgs.TotalResults;
+            int totalResult;
             var dc = GetDetachedCriteria(searchArgs);
             var result = Search(dc, pageArgs.PageIndex, pageArgs.PageSize, out totalResult);
             pageArgs.TotalResults = totalResult;
@@ -368,7 +364,6 @@ namespace Light.Framework.Component
                 
                 rs.IsSucced = true;
 
-                string strOperation = string.Empty;
                 switch (type)
                 {
                     case OperateType.Create:rs.Message = "添加成功！";break;
@@ -485,14 +480,13 @@ namespace Light.Framework.Component
                         // GetByPage returns an empty list once past the end, and that stops the
                         // loop. For example, 120 models in batches of 50 give batches of 50, 50
                         // and 20.
-                        for (var cherked = GetByPage(models, batch, SizePerBatch);
-                             cherked != null && cherked.Count > 0;
-                             batch++, cherked = GetByPage(models, batch, SizePerBatch))
+                        for (var batchModels = GetByPage(models, batch, SizePerBatch);
+                             batchModels != null && batchModels.Count > 0;
+                             batch++, batchModels = GetByPage(models, batch, SizePerBatch))
                         {
                             ICriterion criterion = null;
-                            foreach (var m in cherked)
+                            foreach (var model in batchModels)
                             {
-                                var model = m;
                                 // ORs one duplicate check per model so that each batch costs one
                                 // query. The base CreateCriterion matches nothing, so without an
                                 // override no model is treated as existing.
@@ -502,9 +496,8 @@ namespace Light.Framework.Component
 
                             IList<T> realExist = EntityMediator<T>.FindAll(criterion);
 
-                            foreach (var m in cherked)
+                            foreach (var model in batchModels)
                             {
-                                var model = m;
                                 // Pairs each model with its database match using CreateFunc, which
                                 // should agree with CreateCriterion.
                                 T existReal = realExist.FirstOrDefault(CreateFunc(model));//已经存在在数据库
@@ -602,7 +595,7 @@ namespace Light.Framework.Component
 
         protected virtual ICriterion UpdateCriterion(T model)
         {
-            return NHibernate.Criterion.Restrictions.Eq("ID", model.ID); ;
+            return NHibernate.Criterion.Restrictions.Eq("ID", model.ID);
         }
 
         protected virtual Func<T, bool> UpdateFunc(T model)

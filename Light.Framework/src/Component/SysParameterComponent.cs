@@ -14,14 +14,12 @@ namespace Light.Framework.Component
     {
         public SysParameter Get(string key)
         {
-            SysParameter m = ActiveRecordMediator<SysParameter>.FindByPrimaryKey(key);
-            return m;
+            return ActiveRecordMediator<SysParameter>.FindByPrimaryKey(key);
         }
         public string GetValue(string key)
         {
             // Looks up by the "Key" property, unlike Get(key), which goes through the primary key.
-            var exp1 = NHibernate.Criterion.Restrictions.Eq("Key", key);
-            var m = ActiveRecordMediator<SysParameter>.FindFirst(exp1);
+            var m = ActiveRecordMediator<SysParameter>.FindFirst(NHibernate.Criterion.Restrictions.Eq("Key", key));
 
             // A missing key yields an empty string, so callers cannot tell "absent" apart from
             // "stored as empty".

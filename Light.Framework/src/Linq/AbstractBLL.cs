@@ -18,13 +18,13 @@ namespace Light.Framework.Linq
         /// </summary>
         protected  IDataAccess<T> IDAL
         {
-            get { return bm; }
-            set { bm = value; }
+            get { return dataAccess; }
+            set { dataAccess = value; }
         }
 
         protected List<T> CacheResult = new List<T>();
 
-        private IDataAccess<T> bm;
+        private IDataAccess<T> dataAccess;
 
         #region IBusinessObject<T> 成员
 
@@ -84,7 +84,6 @@ namespace Light.Framework.Linq
                 method.Invoke(data);
 
                 or.IsSucced = true;
-                string prefix = string.Empty;
 
                 // Any other operation type leaves the message empty on success.
                 switch (type)

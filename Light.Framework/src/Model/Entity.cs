@@ -49,7 +49,7 @@ namespace Light.Framework.Model
         {
             get
             {
-                return timeCreated; ;
+                return timeCreated;
             }
             set
             {
@@ -191,10 +191,10 @@ namespace Light.Framework.Model
                 {
                     // Attributes are read only where the property itself declares them; an
                     // override without SortableAttribute does not appear.
-                    var attrbutes = (SortableAttribute[])item.GetCustomAttributes(typeof(SortableAttribute), false);
-                    if (attrbutes != null && attrbutes.Length > 0)
+                    var attributes = (SortableAttribute[])item.GetCustomAttributes(typeof(SortableAttribute), false);
+                    if (attributes != null && attributes.Length > 0)
                     {
-                        foreach (var attribute in attrbutes)
+                        foreach (var attribute in attributes)
                         {
                             if (attribute != null && attribute.Sortable)
                             {
@@ -239,10 +239,10 @@ namespace Light.Framework.Model
             {
                 foreach (var item in properties)
                 {
-                    var attrbutes = (SearchableAttribute[])item.GetCustomAttributes(typeof(SearchableAttribute), false);
-                    if (attrbutes != null && attrbutes.Length > 0)
+                    var attributes = (SearchableAttribute[])item.GetCustomAttributes(typeof(SearchableAttribute), false);
+                    if (attributes != null && attributes.Length > 0)
                     {
-                        foreach (var attribute in attrbutes)
+                        foreach (var attribute in attributes)
                         {
                             if (attribute != null)
                             {

@@ -228,7 +228,7 @@ namespace Light.Framework.Model
                 // Null entries in the role list are skipped, so they add no empty name or extra
                 // separator.
                 foreach (Role role in roles)
-                    if ((object)role != null)
+                    if (role != null)
                         ls.Add(role.Name);
                 // An empty role list gives an empty string, which FriendlyName treats as "no
                 // roles".
@@ -238,7 +238,7 @@ namespace Light.Framework.Model
 
         public override  string ToString()
         {
-            return (object)this != null ? Name : "";
+            return Name;
         }
 
         /// <summary>
